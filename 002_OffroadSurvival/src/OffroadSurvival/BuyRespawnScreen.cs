@@ -1,0 +1,32 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace OffroadSurvival
+{
+    public class BuyRespawnScreen : GUIScreen
+    {
+        public void ShopClick()
+        {
+            var shopScreen = Singleton<GUIController>.Instance.FoundScreen<ShopScreen>();
+            Singleton<GUIController>.Instance.HideCurrentScreen();
+            Singleton<GUIController>.Instance.PushScreen(shopScreen, true);
+            StartCoroutine(ShowRespawnShop(shopScreen));
+        }
+
+        /// <summary>
+        /// Waits one frame so the pushed shop screen finishes showing before the respawn section is
+        /// opened in it.
+        /// </summary>
+        private IEnumerator ShowRespawnShop(ShopScreen shopScreen)
+        {
+            yield return null;
+            shopScreen.RespawnOnClick();
+        }
+
+        public void BackClick()
+        {           
+            Singleton<GUIController>.Instance.HideCurrentScreen();
+        }
+    }
+}

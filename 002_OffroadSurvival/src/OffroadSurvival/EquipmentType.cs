@@ -1,0 +1,13 @@
+namespace OffroadSurvival
+{
+/// <summary>
+/// Cap is zero, so it is the default equipment type.
+/// </summary>
+public enum EquipmentType
+{
+	Cap,
+	Bodywear,
+	Footwear,
+	Weapon
+}
+}

@@ -1,0 +1,64 @@
+using VALRABEX.Localization;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace OffroadSurvival
+{
+    public class GlobalMapScreen : GUIScreen
+    {
+        [SerializeField]
+        private Text placeText;
+
+        private GUILocationOnMap[] locationsOnMap;
+
+        public GlobalMapScreen() : base() { }
+
+        private void Awake()
+        {
+            locationsOnMap = GetComponentsInChildren<GUILocationOnMap>();
+        }
+
+        private void Start()
+        {
+            foreach (var loc in locationsOnMap)
+            {
+                loc.InitLocationMarker(OnLevelClick);
+            }
+        }
+
+        public void BackButtonClick()
+        {
+            Singleton<GUIController>.Instance.HideCurrentScreen();
+        }
+
+        public void MissionButtonClick()
+        {
+            Singleton<GUIController>.Instance.PushScreen<MissionScreen>(true);
+        }
+
+        protected override void OnShow()
+        {
+            placeText.text = Singleton<LocalizationService>.Instance.GetTextByKey(
+                Singleton<LevelManager>.Instance.CurrentLevel.Config.locationName);
+            foreach (var loc in locationsOnMap)
+            {
+                loc.UpdatePlayerMarker();
+            }
+        }
+
+        private void OnLevelClick(LevelIds levelId)
+        {
+            // Picking the current location does nothing; other locations open the trip popup if it
+            // exists.
+            if (Singleton<LevelManager>.Instance.CurrentLevel.LevelId != levelId)
+            {
+                var locationTripPopup = Singleton<GUIController>.Instance.FoundScreen<LocationTripPopup>();
+                if (locationTripPopup != null)
+                {
+                    locationTripPopup.Init(Singleton<LevelManager>.Instance.FindLevel(levelId));
+                    Singleton<GUIController>.Instance.PushScreen(locationTripPopup, true);
+                }
+            }
+        }
+    }
+}

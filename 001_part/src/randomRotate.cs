@@ -3,6 +3,8 @@ using UnityEngine;
 
 [Serializable]
 public partial class randomRotate : MonoBehaviour {
+    public float rotateEverySecond;
+    public Quaternion rotTarget;
     public randomRotate() => rotateEverySecond = 1;
     public virtual void Start() {
         randomRot();

@@ -2,17 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Rendering;
 
-public enum DevicePowerLevel {
-    Low,
-    Middle,
-    High
-}
-
-public interface IQualityChange {
-    void SetupQualityLevel(DevicePowerLevel powerLevel);
-    void OnLoadScene(DevicePowerLevel currentPowerLevel);
-}
-
 public class QualityManager : Singleton<QualityManager> {
     private DevicePowerLevel powerLevel;
     private System.Action<DevicePowerLevel> onSceneLoaded;

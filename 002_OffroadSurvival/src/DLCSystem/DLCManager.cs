@@ -32,7 +32,7 @@ namespace DLCSystem {
         public string DLCDir { get { return dlcDir; } }
 
         /// <summary>
-        /// Must run before Init (before OnEnable for On_Awake, or before Start for On_Start), or
+        /// Must run before Init (before OnEnable for ON_Enable, or before Start for On_Start), or
         /// the pack list and URLs use these defaults.
         /// </summary>
         public void CopyParams(string dlcUrl, string projectName, InitMode initMode, bool isDebug) {
@@ -53,7 +53,7 @@ namespace DLCSystem {
         }
 
         private void OnEnable() {
-            if (initMode == InitMode.On_Awake)
+            if (initMode == InitMode.ON_Enable)
                 Init();
         }
 

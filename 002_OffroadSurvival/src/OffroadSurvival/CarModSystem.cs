@@ -133,7 +133,7 @@ namespace OffroadSurvival
                 // Without a bag, the old item is simply removed from the virtual container instead
                 // of being returned.
                 if(bag != null)
-                    bag.ReplaceItemFromContainer( currentMod, virtualItemContainer );
+                    bag.ReplaceItemFromContainer( currentMod, virtualItemContainer, 1 );
                 else
                     virtualItemContainer.RemoveCustomItem(currentMod, 1);
             }
@@ -142,7 +142,7 @@ namespace OffroadSurvival
             // during Load.
             if(bag != null)
             {
-                virtualItemContainer.ReplaceItemFromContainer( item, bag );
+                virtualItemContainer.ReplaceItemFromContainer( item, bag, 1 );
             }
 
             sockets[ socketIndex ].CurrentItem = item;
@@ -160,7 +160,7 @@ namespace OffroadSurvival
             if(socketIndex != -1)
             {
                 if(bag != null)
-                    bag.ReplaceItemFromContainer( sockets[ socketIndex ].CurrentItem, virtualItemContainer );
+                    bag.ReplaceItemFromContainer( sockets[ socketIndex ].CurrentItem, virtualItemContainer, 1 );
 
                 takeOffForSocket( item, ref sockets[ socketIndex ] );
             }

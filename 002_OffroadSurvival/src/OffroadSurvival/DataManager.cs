@@ -135,6 +135,10 @@ namespace OffroadSurvival
 			version = "1.0";
 			gameStarted = false;
 			respawnTabletCount = 1;
+			// The sections JsonUtility would create, so a first launch and Clear read them too.
+			playerData = new PlayerData { inventoryItems = new InventoryItemsData(), equipment = new EquipmentData { equipmentsData = new InventoryItemsData() } };
+			playerCarData = new PlayerCarData { carrier = new InventoryItemsData(), modSystem = new CarModSystemData { carModItemsData = new InventoryItemsData() } };
+			missionData = new MissionsData();
 		}
     }
 

@@ -131,7 +131,7 @@ namespace OffroadSurvival {
 
             AddChangeStateEvent((oldState, newState) => {
                 if (newState == EnemyStateType.Chase) {
-                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Attack);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Attack, -1f);
                 }
 
                 if (newState == EnemyStateType.Chase && oldState == EnemyStateType.Patrol) {

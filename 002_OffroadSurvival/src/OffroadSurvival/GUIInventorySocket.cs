@@ -85,8 +85,9 @@ namespace OffroadSurvival
                 textDurability.gameObject.SetActive(currentItem.ItemClass != ItemClass.Consumed);
                 equipValueInfo.gameObject.SetActive(currentItem.ItemClass != ItemClass.Consumed);
 
-                // Money skips the stat text, so its labels keep whatever text they had before.
-                if(currentItem.ItemClass != ItemClass.Money)
+                // Consumables (the cans that serve as money) skip the stat text, so their labels keep
+                // whatever text they had before.
+                if(currentItem.ItemClass != ItemClass.Consumed)
                 {
                     UpdateItemInfo();
                 }
@@ -134,7 +135,7 @@ namespace OffroadSurvival
                     }
                     if (item.paramType == ParameterType.Damage)
                     {
-                        if (item.paramLevel == ParameterApplyLevel.Min)
+                        if (item.paramLevel == ParamValueLevel.Min)
                         {
                             // Damage shows as a range. A Min entry starts "min-", then other
                             // levels append, e.g. 5 and 9 give "5-9". This depends on Min coming

@@ -38,7 +38,7 @@ namespace OffroadSurvival
         /// </summary>
         public void UpdateInfo(OffroadSurvival.Config.PurchaseInfo info)
         {
-            if (info.type != OffroadSurvival.Config.ProductType.ItemPack)
+            if (info.type != OffroadSurvival.Config.ProductType.Pack)
             {
                 currentInfo = null;
                 gameObject.SetActive(false);

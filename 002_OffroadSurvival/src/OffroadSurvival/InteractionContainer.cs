@@ -16,8 +16,8 @@ namespace OffroadSurvival
             InteractionType = InteractionType.Pickup;
             interactContainer = container;
             
-            // A lifeTime of -1 keeps the remark up until it is cleared elsewhere.
-            GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Loot, lifeTime: -1);
+            // A value of -1 always passes the remark's low-value check.
+            GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Loot, -1f);
         }
 
         /// <summary>

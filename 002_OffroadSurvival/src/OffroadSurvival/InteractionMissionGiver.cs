@@ -18,7 +18,7 @@ namespace OffroadSurvival
             // The zone's parent must carry a MissionGiver, otherwise construction throws.
             GUIController.Instance.FoundScreen<OverlayScreen>()
                 .RaiseEvent(RemarkEvents.QuestGiver,
-                    target: npcZone.transform.parent.GetComponent<MissionGiver>().headTransform,lifeTime: -1);
+                    target: npcZone.transform.parent.GetComponent<MissionGiver>().headTransform,value: -1);
         }
 
         public override bool Compare( Collider other )

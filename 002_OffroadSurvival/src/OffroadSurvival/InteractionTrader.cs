@@ -18,7 +18,7 @@ namespace OffroadSurvival
             // Requires tradeZone.CurrentTrader to be set when the prompt is created.
             GUIController.Instance.FoundScreen<OverlayScreen>()
                 .RaiseEvent(RemarkEvents.Trader,
-                    target: tradeZone.CurrentTrader.headTransform,lifeTime: -1);
+                    target: tradeZone.CurrentTrader.headTransform,value: -1);
         }
 
         public override bool Compare( Collider other )

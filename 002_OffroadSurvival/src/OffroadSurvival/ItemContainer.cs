@@ -63,7 +63,7 @@ namespace OffroadSurvival
 			int freeSocket = -1;
 			for (int i = 0; i < sockets.Length; i++)
 			{
-				if (sockets[i].CurrentItem != null && sockets[i].CurrentItem.Compare(item) && !sockets[i].IsFull && sockets[i].CurrentItem.ItemClass == ItemClassType.Consumed)
+				if (sockets[i].CurrentItem != null && sockets[i].CurrentItem.Compare(item) && !sockets[i].IsFull && sockets[i].CurrentItem.ItemClass == ItemClass.Consumed)
 				{
 					return i;
 				}

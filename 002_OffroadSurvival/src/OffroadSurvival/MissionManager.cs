@@ -177,7 +177,7 @@ namespace OffroadSurvival
             {
                 foundMission.ActivateMission();
                 
-                GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.GetMission);
+                GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.GetMission, -1f);
 
                 PlayerScreen playerScreen = GUIController.Instance.FoundScreen<PlayerScreen>();
                 if (playerScreen.IsShowed)
@@ -212,7 +212,7 @@ namespace OffroadSurvival
 
                 SoundManager.PlaySound(missionCompleteSound, missionCompleteSoundVolume);
 
-                GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.EndMission);
+                GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.EndMission, -1f);
 
                 // Если миссия успешно завершена, то выдаем награду
                 if (isSuccess)
@@ -291,7 +291,7 @@ namespace OffroadSurvival
                     ActivateMission(missionTag);
                     // The mission screen opens only for the very first story mission.
                     if (i==0)
-                        GUIController.Instance.PushScreen<MissionScreen>();
+                        GUIController.Instance.PushScreen<MissionScreen>(true);
                     break;
                 }
             }
@@ -331,7 +331,7 @@ namespace OffroadSurvival
             if (missions.TryGetValue(missionTag, out foundMission))
             {
                 // Если уже кем-то взята или миссия не ожидает выполнения
-                if (foundMission.AssignedNpc || foundMission.CurrentState != MissionState.Waiting)
+                if (foundMission.AssignedNpc || foundMission.CurrentState != MissionState.Disabled)
                     return false;
 
                 foundMission.AssignedNpc = true;
@@ -356,7 +356,7 @@ namespace OffroadSurvival
         public MissionInfo AssignRandomMission()
         {
             Mission[] missionsToConsider = this.missions.Values.Where(mission => !mission.AssignedNpc && !mission.IsStory 
-            && mission.CurrentState == MissionState.Waiting && !mission.Info.partialMission).ToArray();
+            && mission.CurrentState == MissionState.Disabled && !mission.Info.partialMission).ToArray();
 
             if (missionsToConsider.Length == 0)
             {

@@ -90,7 +90,7 @@ namespace OffroadSurvival
             progress = data.progress;
         }
 
-        public virtual void SaveToData(MissionData data)
+        public override void SaveToData(MissionData data)
         {
             data.state = state;
             data.progress = progress;

@@ -22,7 +22,7 @@ namespace OffroadSurvival
                 {
                     switch (curModifier.modifierType)
                     {
-                        case ParamModifierType.Constant:
+                        case ParamModifierType.Absolute:
                             retValue += curModifier.modValue;
                             break;
                         default:

@@ -662,7 +662,7 @@ namespace OffroadSurvival
         
         public void ReceiveDamage(float damageValue)
         {
-            GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Damage);
+            GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.Damage, -1f);
             paramSystem.GiveDamage(damageValue);
             inventory.Equipment.ApplyDamageToEquipment(true, false);
             if (overlayScreen != null)
@@ -758,10 +758,10 @@ namespace OffroadSurvival
         {
             // Each modifier in the item is added to the matching parameter; modifiers for
             // parameters the player lacks are skipped. One unit is used up.
-            if (item != null && item.ItemClass == ItemClass.Consume)
+            if (item != null && item.ItemClass == ItemClass.Consumed)
             {
                 ConsumedItem consumed = item as ConsumedItem;
-                List<ParamModifier> changedParams = consumed.ChangedParams;
+                ParamModifier[] changedParams = consumed.ChangedParams;
                 foreach (ParamModifier paramModifier in changedParams)
                 {
                     Parameter parameter = paramSystem.FindParam(paramModifier.paramType);

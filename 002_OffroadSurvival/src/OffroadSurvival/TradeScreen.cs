@@ -211,7 +211,7 @@ namespace OffroadSurvival
                 // stay hidden for them.
                 bool isLessItem = !string.IsNullOrEmpty(item.CurrentItem.UniqueTag);
 
-                buttonConsume.gameObject.SetActive(isLeftItem && item.CurrentItem.ItemClass == ItemClassType.Consumed && !isLessItem);
+                buttonConsume.gameObject.SetActive(isLeftItem && item.CurrentItem.ItemClass == ItemClass.Consumed && !isLessItem);
                 buttonDestroy.gameObject.SetActive(isLeftItem && !isLessItem);
             }
 

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    public class EquipCarMissionInfo : MissionInfo
+    {
+        public CarModType[] needEquipMods;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    public class FindItemMissionInfo : MissionInfo
+    {
+        public GameObject itemPrefab;
+    }
+}

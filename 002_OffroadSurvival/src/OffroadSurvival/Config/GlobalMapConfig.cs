@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    public class GlobalMapConfig : ScriptableObject
+    {
+        public LevelConfig[] levels;
+    }
+}

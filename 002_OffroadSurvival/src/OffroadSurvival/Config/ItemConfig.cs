@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    [System.Serializable]
+    public class ItemConfig
+    {
+        public GameObject itemPrefab;
+        public float chanceOfGenerate;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    [System.Serializable]
+    public struct MissionRewardItem
+    {
+        public GameObject item;
+        public int count;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace OffroadSurvival.Config
+{
+    public class PurchaseConfig : ScriptableObject
+    {
+        public PurchaseInfo[] purchases;
+    }
+}

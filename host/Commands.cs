@@ -76,6 +76,8 @@ namespace Host
                 Console.WriteLine("[" + screen.GetType().Name + "]");
                 foreach (Text text in screen.GetComponentsInChildren<Text>())
                     if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.gameObject.name + ": " + text.text);
+                foreach (Slider slider in screen.GetComponentsInChildren<Slider>())
+                    Console.WriteLine("  " + slider.gameObject.name + ": " + slider.value.ToString("0.##"));
                 string buttons = string.Join(", ", screen.GetComponentsInChildren<Button>()
                     .Select(b => b.gameObject.name + (b.interactable ? "" : " (disabled)")));
                 if (buttons.Length > 0) Console.WriteLine("  buttons: " + buttons);

@@ -1,4 +1,5 @@
-// Stand-in for Unity: UnityEngine.Application and RuntimePlatform, set through environment variables.
+// Stand-in for Unity: UnityEngine.Application and RuntimePlatform, set through environment variables; the
+// game is built for Android (UNITY_ANDROID), so that is the platform unless OFFROAD_PLATFORM names another.
 using System;
 using System.IO;
 
@@ -8,7 +9,7 @@ namespace UnityEngine
 	{
 		OSXPlayer = 1,
 		IPhonePlayer = 8,
-		LinuxPlayer = 13
+		Android = 11
 	}
 
 	public static class Application
@@ -29,7 +30,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				return Enum.TryParse(Environment.GetEnvironmentVariable("OFFROAD_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
+				return Enum.TryParse(Environment.GetEnvironmentVariable("OFFROAD_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.Android;
 			}
 		}
 

@@ -165,7 +165,7 @@ namespace UnityEngine
         {
             foreach (JsonProperty p in e.EnumerateObject())
             {
-                if (p.Name.StartsWith("$")) continue;
+                if (p.Name.StartsWith("$") || p.Name == "name" && target is Object) continue;
                 FieldInfo f = SerializedFields.Find(target.GetType(), p.Name)
                     ?? throw new InvalidDataException(target.GetType().FullName + " has no serialized field '" + p.Name + "'");
                 f.SetValue(target, ReadValue(p.Value, f.FieldType));

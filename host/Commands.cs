@@ -1,10 +1,12 @@
 // The user's acts typed into the start: a key press, a button's click (the public handler the button
-// would call, on the active object of that type), waiting, looking at the screens, quitting.
+// would call, on the active object of that type), a press on a button whose listeners the code adds,
+// waiting, looking at the screens, quitting.
 using System;
 using System.Linq;
 using System.Reflection;
 using OffroadSurvival;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -20,7 +22,12 @@ namespace Host
                 case "quit":
                     return false;
                 case "wait":
-                    EngineLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                    // Frames are paced so that work in the background (a download) goes on meanwhile.
+                    for (float t = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); t > 0f; t -= EngineLoop.FrameTime)
+                    {
+                        EngineLoop.Frame();
+                        System.Threading.Thread.Sleep(1);
+                    }
                     break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -30,11 +37,15 @@ namespace Host
                     Click(words[1], words.Length > 2 ? words[2] : null);
                     EngineLoop.Frame();
                     break;
+                case "press":
+                    Press(words[1]);
+                    EngineLoop.Frame();
+                    break;
                 case "look":
                     Look();
                     break;
                 default:
-                    Console.WriteLine("? key <KeyCode> | click <Type>.<Method> [arg] | wait <seconds> | look | quit");
+                    Console.WriteLine("? key <KeyCode> | click <Type>.<Method> [arg] | press <Button> | wait <seconds> | look | quit");
                     break;
             }
             return true;
@@ -61,6 +72,20 @@ namespace Host
             object[] args = arg == null ? null : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
             try { method.Invoke(target, args); }
             catch (TargetInvocationException e) { Console.WriteLine("Error: " + e.InnerException); }
+        }
+
+        /// <summary>A pointer click on the active button or toggle of that name: it calls what the code wired to it.</summary>
+        public static void Press(string name)
+        {
+            var data = new PointerEventData(null);
+            Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name);
+            if (button != null) button.OnPointerClick(data);
+            else
+            {
+                Toggle toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(t => t.gameObject.name == name);
+                if (toggle != null) toggle.OnPointerClick(data);
+                else Console.WriteLine("No active button " + name);
+            }
         }
 
         static object Convert(string arg, Type type)

@@ -1,6 +1,6 @@
 // The start: plays the Unity player's part for the game's own classes. It registers the boot scenes,
 // loads "menu", runs frames and reads a user's acts from standard input, one per line:
-//   key <KeyCode> | click <Type>.<Method> [arg] | wait <seconds> | look | quit
+//   key <KeyCode> | click <Type>.<Method> [arg] | press <Button> | wait <seconds> | look | quit
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

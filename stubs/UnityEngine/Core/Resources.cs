@@ -153,7 +153,8 @@ namespace UnityEngine
         Component AddBare(GameObject go, Type t)
         {
             foreach (RequireComponent req in t.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type0 != null && go.GetComponent(req.m_Type0) == null) AddBare(go, req.m_Type0);
+                if (req.m_Type0 == typeof(RectTransform)) go.AddComponent(req.m_Type0);
+                else if (req.m_Type0 != null && go.GetComponent(req.m_Type0) == null) AddBare(go, req.m_Type0);
             var c = (Component)Activator.CreateInstance(t, true);
             c.gameObject = go;
             go.components.Add(c);

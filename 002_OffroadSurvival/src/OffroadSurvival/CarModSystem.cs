@@ -284,7 +284,7 @@ namespace OffroadSurvival
 
         public void FinishModifications()
         {
-            listeners.ForEach(( listener ) => listener.OnFinishModification());
+            System.Array.ForEach(listeners.ToArray(), ( listener ) => listener.OnFinishModification());
         }
 
         /// <summary>

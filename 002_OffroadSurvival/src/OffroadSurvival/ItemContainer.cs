@@ -155,7 +155,7 @@ namespace OffroadSurvival
 			}
 			if (successAdded > 0 && containerListeners.Count > 0)
 			{
-				containerListeners.ForEach((listener) => {
+				System.Array.ForEach(containerListeners.ToArray(), (listener) => {
 					listener.OnItemAdded(item, successAdded);
 				});
 			}

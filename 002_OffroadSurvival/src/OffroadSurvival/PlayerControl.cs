@@ -586,7 +586,7 @@ namespace OffroadSurvival
                     }
 
                     // Sleep listeners are notified whether or not healing was applied.
-                    sleepListeners.ForEach(x => x.OnSleep());
+                    System.Array.ForEach(sleepListeners.ToArray(), x => x.OnSleep());
 
                     if (!GameManager.Instance.IsAdsDisabled)
                     {

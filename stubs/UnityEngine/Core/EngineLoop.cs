@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<Contact> contacts = new List<Contact>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -36,7 +37,7 @@ namespace UnityEngine
                 go.destroyed = true;
                 foreach (Component c in go.components) c.destroyed = true;
             }
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); operations.Clear(); Errors.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); contacts.Clear(); destroyQueue.Clear(); operations.Clear(); Errors.Clear();
             loading = false; running = false; frameCount = 0;
             Time.time = 0f;
             SceneManager.ResetState();
@@ -72,6 +73,7 @@ namespace UnityEngine
                 }
             }
             Each("FixedUpdate");
+            PhysicsStep();
             Each("Update");
             RunInvokes();
             ResumeCoroutines();
@@ -93,6 +95,47 @@ namespace UnityEngine
         {
             foreach (Behaviour b in behaviours.ToArray())
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, message);
+        }
+
+        sealed class Contact
+        {
+            public Collider trigger, other;
+            public bool entered;
+        }
+
+        /// <summary>
+        /// The physics engine's part, played by the caller: a collider has entered a trigger. From the
+        /// next physics step both objects get OnTriggerEnter once, then OnTriggerStay after every
+        /// FixedUpdate until EndTrigger, which sends OnTriggerExit.
+        /// </summary>
+        public static void BeginTrigger(Collider trigger, Collider other)
+        {
+            contacts.Add(new Contact { trigger = trigger, other = other });
+        }
+
+        public static void EndTrigger(Collider trigger, Collider other)
+        {
+            Contact c = contacts.Find(x => x.trigger == trigger && x.other == other);
+            if (c == null) return;
+            contacts.Remove(c);
+            if (c.entered) Touch(c, "OnTriggerExit");
+        }
+
+        static void PhysicsStep()
+        {
+            foreach (Contact c in contacts.ToArray())
+            {
+                if (c.trigger == null || c.other == null) { contacts.Remove(c); continue; }
+                if (!c.trigger.go.activeInHierarchy || !c.other.go.activeInHierarchy) continue;
+                Touch(c, c.entered ? "OnTriggerStay" : "OnTriggerEnter");
+                c.entered = true;
+            }
+        }
+
+        static void Touch(Contact c, string message)
+        {
+            foreach (Behaviour b in c.trigger.go.components.OfType<Behaviour>().ToArray()) Call(b, message, c.other);
+            foreach (Behaviour b in c.other.go.components.OfType<Behaviour>().ToArray()) Call(b, message, c.trigger);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int parameters)

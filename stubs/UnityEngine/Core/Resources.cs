@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -190,7 +191,7 @@ namespace UnityEngine
                 return list;
             }
             if (typeof(Object).IsAssignableFrom(t)) return ReadReference(e, t);
-            object obj = Activator.CreateInstance(t);
+            object obj = t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
             FillFields(obj, e);
             return obj;
         }

@@ -107,6 +107,10 @@ namespace Host
                     .Select(b => b.gameObject.name + (b.interactable ? "" : " (disabled)")));
                 if (buttons.Length > 0) Console.WriteLine("  buttons: " + buttons);
             }
+            // Texts shown outside the screens (the level download's progress, the rate-us canvas).
+            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+                if (text.GetComponentInParent<GUIScreen>() == null && !string.IsNullOrEmpty(text.text))
+                    Console.WriteLine("  " + text.transform.root.name + "/" + text.gameObject.name + ": " + text.text);
         }
     }
 }

@@ -73,6 +73,7 @@ namespace Tests
             MissionGiver giver = Put<MissionGiver>("Prefabs/MissionGiver", -10, -10);
             MissionGiver cheatGiver = Put<MissionGiver>("Prefabs/MissionGiver", -28, 8);
             cheatGiver.name = "CheatTraderQuestGiver";
+            cheatGiver.gameObject.SetActive(false); // shown only while CheatScreen's mission cheat is on
 
             GameObject missions = Put("Prefabs/Missions", 0, 0);
             Transform kill = missions.transform.Find("StoryMissions/storyMission4"), rob = missions.transform.Find("StoryMissions/storyMission7");

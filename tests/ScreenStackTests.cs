@@ -6,30 +6,48 @@ using Xunit;
 
 namespace Tests
 {
-    public class ScreenStackTests : GameTest, IGUIGlobalListener
+    public class ScreenStackTests : GameTest
     {
-        readonly List<string> notices = new List<string>();
-        public void OnPausedGame() { notices.Add("paused"); }
-        public void OnResumeGame() { notices.Add("resumed"); }
-
-        [Fact]
-        public void PushedPausingScreenShowsAndPausesUntilPopped()
+        sealed class PauseListener : IGUIGlobalListener
         {
-            var screenObject = new GameObject("Loading");
+            public readonly List<string> Notices = new List<string>();
+            public void OnPausedGame() { Notices.Add("paused"); }
+            public void OnResumeGame() { Notices.Add("resumed"); }
+        }
+
+        static LoadingScreen Screen(string name)
+        {
+            var screenObject = new GameObject(name);
             screenObject.SetActive(false);
             var screen = screenObject.AddComponent<LoadingScreen>();
             Boot.Set(screen, "isPausedGame", true);
-            GUIController gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { screen }));
-            EngineLoop.Frame();
-            gui.AddGlobalListener(this);
+            return screen;
+        }
 
-            gui.PushScreen<LoadingScreen>(true);
-            Assert.True(screen.IsShowed);
+        [Fact]
+        public void StackedPausingScreensPauseOnceAndShowTheScreenBeneathWhenPopped()
+        {
+            LoadingScreen lower = Screen("Lower"), upper = Screen("Upper");
+            GUIController gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { lower, upper }));
+            EngineLoop.Frame();
+            var listener = new PauseListener();
+            gui.AddGlobalListener(listener);
+
+            gui.PushScreen(lower, true);
+            gui.PushScreen(upper, false);
+            Assert.False(lower.IsShowed);
+            Assert.Equal(new[] { "paused" }, listener.Notices);
+
+            gui.ShowLastScreen();
+            Assert.True(lower.IsShowed);
+            Assert.False(upper.IsShowed);
             Assert.True(gui.IsGamePaused);
             gui.ShowLastScreen();
+            gui.ShowLastScreen();
 
-            Assert.False(screen.IsShowed);
-            Assert.Equal(new[] { "paused", "resumed" }, notices);
+            Assert.False(lower.IsShowed);
+            Assert.False(gui.IsGamePaused);
+            Assert.Equal(new[] { "paused", "resumed" }, listener.Notices);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace OffroadSurvival
             var shopScreen = Singleton<GUIController>.Instance.FoundScreen<ShopScreen>();
             Singleton<GUIController>.Instance.HideCurrentScreen();
             Singleton<GUIController>.Instance.PushScreen(shopScreen, true);
-            StartCoroutine(ShowRespawnShop(shopScreen));
+            shopScreen.StartCoroutine(ShowRespawnShop(shopScreen));
         }
 
         /// <summary>

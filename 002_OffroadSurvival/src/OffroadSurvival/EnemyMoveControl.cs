@@ -20,12 +20,12 @@ namespace OffroadSurvival
 
         private Vector3 targetPos;
         /// <summary>
-        /// True within 1 unit of the path end last set up in Update. Before any path is found it
-        /// compares against the origin.
+        /// True within 1 unit of the path end last set up in Update, and not while a new path is
+        /// still awaited. Before any path is found it compares against the origin.
         /// </summary>
         public bool IsPathCompleted {
             get {
-                return (Vector3.Distance(targetPos, transform.position) < 1.0f);
+                return !waitCalculatePath && (Vector3.Distance(targetPos, transform.position) < 1.0f);
             }
         }
 

@@ -8,7 +8,7 @@ namespace OffroadSurvival {
 	/// Slot for one car-mod type that can be dragged onto a drop target; it always snaps back to
 	/// where it started when the drag ends.
 	/// </summary>
-	public class GUICarModItem : MonoBehaviour, IDragItem {
+	public class GUICarModItem : MonoBehaviour, IDragItem, IBeginDragHandler, IDragHandler, IEndDragHandler {
 
         [SerializeField] Image itemIcon;
         [SerializeField] CarModType type;

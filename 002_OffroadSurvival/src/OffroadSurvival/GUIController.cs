@@ -258,7 +258,8 @@ namespace OffroadSurvival {
 					GUIScreen screenPrefabComponent = inventoryScreenPrefab.GetComponent<GUIScreen>();
 					var invScreen = FoundScreen(screenPrefabComponent.GetType());
 					if (invScreen != null) {
-						PushScreen(invScreen, true);
+						// The player's inventory fills the screen (bag, equipment, stats) and pushes it.
+						LevelManager.Instance.CurrentPlayer.OpenInventory();
 					}
 				} else {
 					GUIScreen topScreen = GetTopPopupScreen();

@@ -326,7 +326,8 @@ namespace OffroadSurvival
 		{
 			if (containerListeners.Count > 0)
 			{
-				containerListeners.ForEach((listener) => {
+				// From a copy, as when adding: the car panel removes itself when told.
+				System.Array.ForEach(containerListeners.ToArray(), (listener) => {
 					listener.OnFinishInteraction();
 				});
 			}

@@ -235,7 +235,7 @@ namespace OffroadSurvival
                 }
 
                 // Сообщаем слушателям, что миссия выполнена
-                missionEvents.ForEach(delegate (IMissionEvents curListener)
+                System.Array.ForEach(missionEvents.ToArray(), delegate (IMissionEvents curListener)
                 {
                     curListener.OnMissionFinished(foundMission.Info);
                 });

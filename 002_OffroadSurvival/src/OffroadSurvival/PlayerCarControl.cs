@@ -147,7 +147,8 @@ namespace OffroadSurvival
 			if (fuelParam != null && fuelParam.Current > 0.1f && isReady)
 			{
 				rccCarControl.canControl = true;
-				rccCarControl.KillOrStartEngine();
+				if (!rccCarControl.engineRunning)
+					rccCarControl.KillOrStartEngine();
 			}
 			// Pushes current values to the freshly initialised screen even when the engine did not
 			// start.
@@ -157,7 +158,8 @@ namespace OffroadSurvival
 		public void StopEngine()
 		{
 			rccCarControl.canControl = false;
-			rccCarControl.KillOrStartEngine();
+			if (rccCarControl.engineRunning)
+				rccCarControl.KillOrStartEngine();
 		}
 
 		public Vector3 GetPlayerSpawnPoint()

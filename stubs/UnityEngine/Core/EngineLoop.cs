@@ -6,7 +6,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Collections.Concurrent;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -22,6 +24,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly MainThreadContext context = new MainThreadContext();
         internal static bool loading;
         static bool running;
 
@@ -39,6 +42,7 @@ namespace UnityEngine
             }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); contacts.Clear(); destroyQueue.Clear(); operations.Clear(); Errors.Clear();
             loading = false; running = false; frameCount = 0;
+            context.Clear();
             Time.time = 0f;
             SceneManager.ResetState();
             Resources.ResetCache();
@@ -60,6 +64,7 @@ namespace UnityEngine
         {
             if (running) Time.time += FrameTime;
             running = true;
+            SynchronizationContext.SetSynchronizationContext(context);
             SceneManager.ProcessPending();
             bool any = true;
             while (any)
@@ -75,6 +80,7 @@ namespace UnityEngine
             Each("FixedUpdate");
             PhysicsStep();
             Each("Update");
+            context.Run();
             RunInvokes();
             ResumeCoroutines();
             Each("LateUpdate");
@@ -387,6 +393,28 @@ namespace UnityEngine
                 if (Ready(c)) Step(c);
             }
         }
+    }
+
+    /// <summary>
+    /// As Unity's synchronization context: work that .NET hands back to the main thread (such as a
+    /// WebClient's completion events) waits for the next frame and runs on the thread that runs frames.
+    /// </summary>
+    sealed class MainThreadContext : SynchronizationContext
+    {
+        readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> queue = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+
+        public override void Post(SendOrPostCallback d, object state) { queue.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state)); }
+
+        public void Run()
+        {
+            while (queue.TryDequeue(out var work))
+            {
+                try { work.Key(work.Value); }
+                catch (Exception e) { EngineLoop.Report(e); }
+            }
+        }
+
+        public void Clear() { queue.Clear(); }
     }
 
     public sealed class Coroutine : YieldInstruction

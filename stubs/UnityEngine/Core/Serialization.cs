@@ -63,7 +63,8 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
             {
-                if (f.FieldType.IsValueType || f.GetValue(target) != null) continue;
+                // A field hidden from the inspector is never set in a scene: it stays null.
+                if (f.FieldType.IsValueType || f.GetValue(target) != null || f.IsDefined(typeof(HideInInspector), true)) continue;
                 Type ft = f.FieldType;
                 object v = null;
                 if (ft == typeof(string)) v = "";

@@ -23,6 +23,8 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        // A placeholder sprite has no texture of its own: it is taken at its native size, the image's size.
+        public override Texture mainTexture { get { return m_Sprite == null ? base.mainTexture : new Texture2D((int)rectTransform.rect.width, (int)rectTransform.rect.height); } }
     }
 
     public class Text : Graphic

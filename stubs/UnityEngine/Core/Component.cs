@@ -58,13 +58,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines) if (c.root == routine) c.stopped = true;
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.stopped = true;
@@ -82,8 +75,6 @@ namespace UnityEngine
         public void CancelInvoke() { invokes.Clear(); }
 
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.methodName == methodName); }
-
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.methodName == methodName); }
     }
 
     internal sealed class InvokeTimer

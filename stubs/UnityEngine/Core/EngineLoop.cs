@@ -421,7 +421,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator root;
         internal readonly string methodName;
         internal bool stopped, done;
         internal object wait;
@@ -430,7 +429,7 @@ namespace UnityEngine
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            this.owner = owner; root = routine; this.methodName = methodName;
+            this.owner = owner; this.methodName = methodName;
             stack.Push(routine);
         }
     }
@@ -448,6 +447,5 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get { return EngineLoop.FrameTime; } }
         public static float fixedDeltaTime { get { return EngineLoop.FrameTime; } }
-        public static int frameCount { get { return EngineLoop.frameCount; } }
     }
 }

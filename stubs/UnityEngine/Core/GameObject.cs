@@ -41,8 +41,6 @@ namespace UnityEngine
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
 
-        public Scene scene { get { return sceneData != null ? sceneData.Handle : default(Scene); } }
-
         public void SetActive(bool value)
         {
             if (active == value) return;
@@ -150,18 +148,6 @@ namespace UnityEngine
                 return null;
             }
             return EngineLoop.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return EngineLoop.SceneObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.SceneObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
 
         internal void MoveToScene(SceneData scene)

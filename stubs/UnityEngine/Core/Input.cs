@@ -1,5 +1,6 @@
-// Stand-in for Unity: Input, fed by the host or a test (PressKey, SetAxis, SetMouseButton, SetTouches are
-// not Unity API); a key pressed is down for the next frame only. Also KeyCode, Touch and LayerMask.
+// Stand-in for Unity: Input, fed by the host or a test (PressKey and SetAxis are not Unity API); a key
+// pressed is down for the next frame only; no mouse button is held and no finger touches the screen.
+// Also KeyCode, Touch and LayerMask.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,27 +9,22 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly bool[] mouse = new bool[3];
-        static Touch[] touches = new Touch[0];
+        static readonly Touch[] touches = new Touch[0];
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetMouseButton(int button) { return mouse[button]; }
+        public static bool GetMouseButton(int button) { return false; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
 
         public static void PressKey(KeyCode key) { down.Add(key); }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-        public static void SetMouseButton(int button, bool held) { mouse[button] = held; }
-        public static void SetTouches(params Touch[] current) { touches = current; }
 
         internal static void EndFrame() { down.Clear(); }
 
         internal static void Reset()
         {
             down.Clear(); axes.Clear();
-            mouse[0] = mouse[1] = mouse[2] = false;
-            touches = new Touch[0];
         }
     }
 

@@ -15,11 +15,6 @@ namespace UnityEngine.SceneManagement
     {
         internal SceneData data;
         public string name { get { return data?.name; } }
-        public string path { get { return data?.path; } }
-        public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects() { return data.Roots(); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
@@ -28,9 +23,7 @@ namespace UnityEngine.SceneManagement
 
     internal sealed class SceneData
     {
-        public string name, path;
-        public int buildIndex = -1;
-        public bool loaded = true;
+        public string name;
         public Scene Handle { get { return new Scene { data = this }; } }
         public GameObject[] Roots()
         {
@@ -50,7 +43,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<SceneDefinition> registered = new List<SceneDefinition>();
         static SceneData active, building;
         static SceneDefinition pending;
-        internal static SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", path = "" };
+        internal static SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -63,7 +56,7 @@ namespace UnityEngine.SceneManagement
 
         internal static SceneData CreatingScene
         {
-            get { return building ?? active ?? (active = new SceneData { name = "Untitled", path = "" }); }
+            get { return building ?? active ?? (active = new SceneData { name = "Untitled" }); }
         }
 
         public static int sceneCountInBuildSettings { get { return registered.Count(d => d.inBuild); } }
@@ -75,8 +68,6 @@ namespace UnityEngine.SceneManagement
             if (index != 0 || active == null) throw new ArgumentException("Invalid scene index " + index);
             return active.Handle;
         }
-
-        static int BuildIndex(SceneDefinition d) { return d.inBuild ? registered.Where(r => r.inBuild).ToList().IndexOf(d) : -1; }
 
         static SceneDefinition Find(string nameOrPath)
         {
@@ -121,8 +112,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in EngineLoop.SceneObjects())
                 if (go.sceneData != dontDestroyScene && go.transform.parent == null && !go.destroyed) EngineLoop.DestroyNow(go);
-            if (active != null) active.loaded = false;
-            active = new SceneData { name = d.name, path = d.path, buildIndex = BuildIndex(d) };
+            active = new SceneData { name = d.name };
             building = active;
             EngineLoop.loading = true;
             try { d.build?.Invoke(); }
@@ -142,7 +132,7 @@ namespace UnityEngine.SceneManagement
             active = building = null;
             pending = null;
             sceneLoaded = null;
-            dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", path = "" };
+            dontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         }
     }
 }

@@ -56,16 +56,19 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType) { return AddComponent(componentType, true); }
+
+        /// <summary>The asset loader adds without placeholders: it fills them once the data has set the fields.</summary>
+        internal Component AddComponent(Type componentType, bool placeholders)
         {
             if (componentType == typeof(Transform)) return tr;
             if (componentType == typeof(RectTransform)) return MakeRectTransform();
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0, placeholders);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
             components.Add(c);
-            Placeholders.Fill(c);
+            if (placeholders) Placeholders.Fill(c);
             if (!isAsset) EngineLoop.Added(c);
             return c;
         }

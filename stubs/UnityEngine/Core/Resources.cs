@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -90,7 +89,6 @@ namespace UnityEngine
         readonly string path;
         GameObject prefabRoot;
         readonly List<Action> pendingRefs = new List<Action>();
-        readonly List<Component> created = new List<Component>();
 
         public AssetReader(string path) { this.path = path; }
 
@@ -108,7 +106,8 @@ namespace UnityEngine
             prefabRoot = BuildObject(e, Path.GetFileName(path));
             register(prefabRoot);
             foreach (Action a in pendingRefs) a();
-            foreach (Component c in created) Placeholders.Fill(c);
+            foreach (GameObject g in prefabRoot.SelfAndDescendants().ToArray())
+                foreach (Component c in g.components.ToArray()) Placeholders.Fill(c);
             return prefabRoot;
         }
 
@@ -141,7 +140,7 @@ namespace UnityEngine
                 foreach (JsonElement ce in comps.EnumerateArray())
                 {
                     Type t = Resources.FindType(ce.GetProperty("$type").GetString()) ?? throw new InvalidDataException("unknown type " + ce.GetProperty("$type").GetString());
-                    Component c = t == typeof(RectTransform) || t == typeof(Transform) ? go.AddComponent(t) : AddBare(go, t);
+                    Component c = go.AddComponent(t, false);
                     if (ce.TryGetProperty("$enabled", out JsonElement en)) ((Behaviour)c).enabled = en.GetBoolean();
                     pendingRefs.Add(() => FillFields(c, ce));
                 }
@@ -149,18 +148,6 @@ namespace UnityEngine
                 foreach (JsonElement ch in children.EnumerateArray())
                     BuildObject(ch, "GameObject").transform.SetParent(go.transform, false);
             return go;
-        }
-
-        Component AddBare(GameObject go, Type t)
-        {
-            foreach (RequireComponent req in t.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type0 == typeof(RectTransform)) go.AddComponent(req.m_Type0);
-                else if (req.m_Type0 != null && go.GetComponent(req.m_Type0) == null) AddBare(go, req.m_Type0);
-            var c = (Component)Activator.CreateInstance(t, true);
-            c.gameObject = go;
-            go.components.Add(c);
-            created.Add(c);
-            return c;
         }
 
         void FillFields(object target, JsonElement e)
@@ -191,7 +178,7 @@ namespace UnityEngine
                 return list;
             }
             if (typeof(Object).IsAssignableFrom(t)) return ReadReference(e, t);
-            object obj = t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+            object obj = SerializedFields.New(t);
             FillFields(obj, e);
             return obj;
         }

@@ -34,6 +34,13 @@ namespace UnityEngine
 
         public static Type ElementOf(Type t) { return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0]; }
 
+        /// <summary>A new value of a serialized type; a class with no parameterless constructor is made without one, as Unity does.</summary>
+        public static object New(Type t)
+        {
+            return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         static bool IsSerializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
@@ -173,7 +180,7 @@ namespace UnityEngine
             }
             FieldInfo[] fields = SerializedFields.Of(t);
             if (t.IsValueType && fields.All(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum)) return v;
-            object copy = t.GetConstructor(Type.EmptyTypes) != null || t.IsValueType ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+            object copy = SerializedFields.New(t);
             foreach (FieldInfo f in fields) f.SetValue(copy, CloneValue(f.GetValue(v), map));
             return copy;
         }

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -16,8 +15,6 @@ namespace UnityEngine
 {
 	public static class JsonUtility
 	{
-		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
 		public static string ToJson(object obj) { return ToJson(obj, false); }
 
 		public static string ToJson(object obj, bool prettyPrint)
@@ -38,7 +35,7 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json))
 				return null;
-			object obj = New(type);
+			object obj = SerializedFields.New(type);
 			FromJsonOverwrite(json, obj);
 			return obj;
 		}
@@ -53,30 +50,15 @@ namespace UnityEngine
 				ReadObject(doc.RootElement, objectToOverwrite.GetType(), objectToOverwrite);
 		}
 
-		static bool IsList(Type t) { return t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
-		static Type ElementType(Type t) { return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0]; }
+		static bool IsList(Type t) { return t.IsArray || SerializedFields.IsList(t); }
 		static bool IsFloat(Type t) { return t == typeof(float) || t == typeof(double); }
 
-		static bool Serializable(Type t, bool element = false)
-		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
-				return true;
-			if (IsList(t))
-				return !element && (!t.IsArray || t.GetArrayRank() == 1) && Serializable(ElementType(t), true);
-			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.ContainsGenericParameters
-				&& !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
-		}
-
-		// Base class fields first; Rect is written by its x, y, width and height as Unity does.
-		static List<MemberInfo> Members(Type t)
+		// Unity's serialized fields; Rect is written by its x, y, width and height as Unity does.
+		static IEnumerable<MemberInfo> Members(Type t)
 		{
 			if (t == typeof(Rect))
-				return new[] { "x", "y", "width", "height" }.Select(n => (MemberInfo)t.GetProperty(n)).ToList();
-			List<MemberInfo> list = new List<MemberInfo>();
-			for (; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
-				list.InsertRange(0, t.GetFields(Fields).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-					&& !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral && Serializable(f.FieldType)));
-			return list;
+				return new[] { "x", "y", "width", "height" }.Select(n => (MemberInfo)t.GetProperty(n));
+			return SerializedFields.Of(t);
 		}
 
 		static Type TypeOf(MemberInfo m) { return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType; }
@@ -86,12 +68,6 @@ namespace UnityEngine
 		{
 			if (m is FieldInfo f) f.SetValue(o, v);
 			else ((PropertyInfo)m).SetValue(o, v);
-		}
-
-		static object New(Type t)
-		{
-			return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		static void WriteObject(Utf8JsonWriter w, Type t, object v)
@@ -133,11 +109,11 @@ namespace UnityEngine
 				w.WriteStartArray();
 				if (v != null)
 					foreach (object e in (IList)v)
-						Write(w, ElementType(t), e);
+						Write(w, SerializedFields.ElementOf(t), e);
 				w.WriteEndArray();
 			}
 			else
-				WriteObject(w, t, v ?? New(t));
+				WriteObject(w, t, v ?? SerializedFields.New(t));
 		}
 
 		static void ReadObject(JsonElement e, Type t, object o)
@@ -170,7 +146,7 @@ namespace UnityEngine
 			{
 				if (k != JsonValueKind.Array)
 					return current;
-				Type et = ElementType(t);
+				Type et = SerializedFields.ElementOf(t);
 				IList list = t.IsArray ? Array.CreateInstance(et, e.GetArrayLength()) : (IList)Activator.CreateInstance(t);
 				int i = 0;
 				foreach (JsonElement x in e.EnumerateArray())
@@ -183,7 +159,7 @@ namespace UnityEngine
 			}
 			if (k != JsonValueKind.Object)
 				return current;
-			object o = current ?? New(t);
+			object o = current ?? SerializedFields.New(t);
 			ReadObject(e, t, o);
 			return o;
 		}

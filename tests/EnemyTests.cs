@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using OffroadSurvival;
@@ -25,7 +24,7 @@ namespace Tests
             {
                 EngineLoop.BeginTrigger(LevelScene.Car.GetComponent<Collider>(), level.Player.GetComponent<CapsuleCollider>());
                 EngineLoop.Frame();
-                Interact("Get in");
+                CarTests.Interact("Get in");
                 Assert.True(LevelScene.Car.IsActived);
             }
             else
@@ -149,7 +148,7 @@ namespace Tests
 
             EngineLoop.BeginTrigger(loot.GetComponent<Collider>(), level.Player.GetComponent<CapsuleCollider>());
             EngineLoop.Frame();
-            Interact("Search");
+            CarTests.Interact("Search");
             Assert.True(LevelScene.Screen<ItemsScreen>().IsShowed);
             Commands.Run("click ItemsScreen.TakeAll");
             Commands.Run("click ItemsScreen.BackButtonClick");
@@ -302,27 +301,9 @@ namespace Tests
             return LevelScene.Find<EnemyPatrolZone>("EnemyPatrolZone").GetComponentInChildren<EnemyControl>(true);
         }
 
-        /// <summary>A press on the player screen's interaction button showing that label.</summary>
-        static void Interact(string label)
-        {
-            Commands.Run("press " + LevelScene.Screen<PlayerScreen>().transform.Find("Interactions").GetComponentsInChildren<Button>()
-                .First(b => b.GetComponentInChildren<Text>().text == label).name);
-        }
-
         static EnemyStateType? State(EnemyControl enemy)
         {
             return enemy.GetComponents<EnemyState>().FirstOrDefault(s => s.enabled)?.StateType;
-        }
-
-        /// <summary>What the game logs meanwhile; the sound manager's stand-in logs each music track it starts.</summary>
-        static string Logged(Action act)
-        {
-            TextWriter console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try { act(); }
-            finally { Console.SetOut(console); }
-            return log.ToString();
         }
     }
 }

@@ -23,31 +23,31 @@ namespace Tests
             var listener = new PauseListener();
             GUIController.Instance.AddGlobalListener(listener);
 
-            MenuTests.Run("key I");
+            Run("key I");
             Assert.True(Shown<MissionScreen>());
             Assert.False(Shown<PlayerInventoryScreen>());
-            MenuTests.Run("key J");
+            Run("key J");
             Assert.False(Shown<MissionScreen>());
 
-            string look = MenuTests.Run("key Escape", "key I", "key J", "look");
+            string look = Run("key Escape", "key I", "key J", "look");
             Assert.True(Shown<PauseScreen>());
             Assert.False(Shown<PlayerInventoryScreen>() || Shown<MissionScreen>());
             foreach (string key in new[] { "MoveForwardKey: W", "TurnLeftKey: A", "MoveBackKey: S", "TurnRightKey: D", "InventoryKey: I", "QuestsKey: J", "BrakeCarKey: B" })
                 Assert.Contains(key, look);
-            MenuTests.Run("click PauseScreen.BackClick");
+            Run("click PauseScreen.BackClick");
             Assert.False(Shown<PauseScreen>());
             Assert.False(GUIController.Instance.IsGamePaused);
 
-            MenuTests.Run("key I");
+            Run("key I");
             Assert.True(Shown<PlayerInventoryScreen>());
-            MenuTests.Run("key J", "key I");
+            Run("key J", "key I");
             Assert.False(Shown<PlayerInventoryScreen>());
-            MenuTests.Run("key J", "key Escape");
+            Run("key J", "key Escape");
             Assert.False(Shown<MissionScreen>());
             Assert.Equal(new[] { "resumed", "paused", "resumed", "paused", "resumed", "paused", "resumed" }, listener.Notices);
 
             LevelScene.Player.ReceiveDamage(1000f);
-            MenuTests.Run("wait 5.1", "key Escape", "key I");
+            Run("wait 5.1", "key Escape", "key I");
             Assert.True(Shown<DeathScreen>());
             Assert.False(Shown<PlayerInventoryScreen>());
             Assert.Empty(EngineLoop.Errors);

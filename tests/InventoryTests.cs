@@ -37,7 +37,6 @@ namespace Tests
         internal static string[] Shown(GUIItemContainer panel) { return panel.Items.Where(s => s.CurrentItem != null).Select(s => s.CurrentItem.Name + " x" + s.CountItems).ToArray(); }
         internal static GUIInventorySocket Shown(GUIItemContainer panel, string item) { return panel.Items.First(s => s.CurrentItem != null && s.CurrentItem.Name == item); }
         internal static T Part<T>(GUIScreen screen, string path) { return screen.transform.Find(path).GetComponent<T>(); }
-        internal static Parameter Param(ParameterType type) { return LevelScene.Player.GetComponent<ParametersSystem>().FindParam(type); }
 
         /// <summary>A pointer picks the icon up, drags it, drops it on the panel and lets go, in Unity's order.</summary>
         internal static void Drag(GUIInventorySocket from, IDropHandler onto)
@@ -119,7 +118,7 @@ namespace Tests
             Drag(Shown(Bag, "Equipment.Axe"), Equipment);
             Assert.Equal(new[] { "Consumed.CannedTuna x3" }, Shown(Bag));
             Assert.Equal("Equipment.Axe", Worn("Weapon").CurrentItem.Name);
-            Assert.Equal(damage, Param(ParameterType.Damage).Min + "-" + Param(ParameterType.Damage).Max);
+            Assert.Equal(damage, Play.Param(ParameterType.Damage).Min + "-" + Play.Param(ParameterType.Damage).Max);
             Assert.Equal(damage, Text("Params/Damage"));
             GameData saved = Saved(DataPath);
             Assert.Equal(new[] { "Consumed.CannedTuna x3" }, Names(saved.playerData.inventoryItems));
@@ -147,7 +146,7 @@ namespace Tests
             Assert.Equal("Equipment.Jacket", jacket.CurrentItem.Name);
             Assert.Same(jacket.transform, jacket.ItemIcon.transform.parent);
             Assert.Equal(12, Shown(Bag).Length);
-            Assert.Equal(10f, Param(ParameterType.Defense).Current);
+            Assert.Equal(10f, Play.Param(ParameterType.Defense).Current);
             Assert.Empty(EngineLoop.Errors);
         }
 
@@ -175,14 +174,14 @@ namespace Tests
 
             Click(Shown(Bag, "Consumed.CannedTuna"));
             Commands.Run("click PlayerInventoryScreen.OnConsumeClick");
-            Assert.Equal(60f, Param(ParameterType.HungryLevel).Current);
+            Assert.Equal(60f, Play.Param(ParameterType.HungryLevel).Current);
             Assert.Equal("60/100", Text("Params/HungerBar/Hunger"));
             Assert.Equal(new[] { "Consumed.CannedTuna x2", "Consumed.CannedApple x1", "Equipment.Axe x1" }, Shown(Bag));
             Assert.False(Active("ConsumeButton"));
 
             Click(Shown(Bag, "Consumed.CannedApple"));
             Commands.Run("click PlayerInventoryScreen.OnConsumeClick");
-            Assert.Equal(85f, Param(ParameterType.HungryLevel).Current);
+            Assert.Equal(85f, Play.Param(ParameterType.HungryLevel).Current);
             Assert.Equal(new[] { "Consumed.CannedTuna x2", "Equipment.Axe x1" }, Names(Saved(DataPath).playerData.inventoryItems));
 
             Click(Shown(Bag, "Equipment.Axe"));
@@ -213,13 +212,13 @@ namespace Tests
             float axeWorn = axe.Durability;
             EngineLoop.Call(enemy, "OnHit");
             Assert.InRange(jacket.Durability, 2f, 11f);
-            Assert.Equal(10f, Param(ParameterType.Defense).Current);
+            Assert.Equal(10f, Play.Param(ParameterType.Defense).Current);
             for (int i = 0; i < 12 && jacket.Durability > 0f; i++) EngineLoop.Call(enemy, "OnHit");
 
             Assert.Equal(0f, jacket.Durability);
             Assert.Equal(axeWorn, axe.Durability);
             Assert.Same(jacket, player.Inventory.Equipment.FoundItem(EquipmentType.Bodywear));
-            Assert.Equal(0f, Param(ParameterType.Defense).Current);
+            Assert.Equal(0f, Play.Param(ParameterType.Defense).Current);
             Assert.True(LevelScene.Screen<PlayerScreen>().transform.Find("BrokenItems/Bodywear").gameObject.activeInHierarchy);
             Open();
             Assert.Equal(("0", Color.red), (Text("Equipment/BodywearSocket/Durability"), Part<Text>(Screen, "Equipment/BodywearSocket/Durability").color));

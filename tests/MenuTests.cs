@@ -32,17 +32,6 @@ namespace Tests
             return Run("look");
         }
 
-        /// <summary>Typed lines run through the host's commands; returns what they printed.</summary>
-        internal static string Run(params string[] lines)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try { foreach (string line in lines) Commands.Run(line); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         static MissionState Story1
         {
             get { return System.Linq.Enumerable.First(MissionManager.Instance.AllMissions, m => m.Info.tag == "storyMission1").CurrentState; }

@@ -46,12 +46,7 @@ namespace Tests
         /// <summary>Runs a user's act and fails on what the command layer only prints (an exception, nothing to act on).</summary>
         protected static void Do(string line)
         {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { Commands.Run(line); }
-            finally { Console.SetOut(console); }
-            Assert.DoesNotMatch(@"(?m)^(Error: |No active|No handler)", output.ToString());
+            Assert.DoesNotMatch(@"(?m)^(Error: |No active|No handler)", Run(line));
         }
 
         /// <summary>The player walks into a trigger and presses the first interaction button it offers.</summary>

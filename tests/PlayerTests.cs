@@ -280,13 +280,7 @@ namespace Tests
             EngineLoop.Frame();
             Assert.Equal(("Get in", "Evacuate"), (Text<PlayerScreen>("Interactions/InteractionButton1/Interaction"), Text<PlayerScreen>("Interactions/InteractionButton2/Interaction")));
 
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try { Commands.Run("press InteractionButton2"); }
-            finally { Console.SetOut(console); }
-
-            Assert.Contains("rewarded ad shown and watched", output.ToString());
+            Assert.Contains("rewarded ad shown and watched", Run("press InteractionButton2"));
             Assert.Equal(LevelScene.Level.MainBaseSpawn.transform.position, player.transform.position);
             Assert.Equal(LevelScene.Find<Transform>("Garage").Find("CarSpawn").position, LevelScene.Car.transform.position);
             Assert.Null(player.Car);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using Host;
 using OffroadSurvival;
@@ -29,17 +28,6 @@ namespace Tests
         static Transform Panel { get { return Canvas.Find("Panel"); } }
         static bool Shown(string button) { return Panel.Find(button).gameObject.activeSelf; }
         static string Label { get { return Canvas.Find("ButtonShowRatingWindows/Text").GetComponent<Text>().text; } }
-
-        /// <summary>The user's acts through the start's commands; what the game printed meanwhile.</summary>
-        static string Run(params string[] lines)
-        {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { foreach (string line in lines) Commands.Run(line); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
 
         [Theory]
         [InlineData(2, "ButtonEmail", "ButtonRateUs", "ButtonSendEmail.OnClikedSendEmail", "mailto:support%40studio.example?subject=Offroad%20Survival&body=")]

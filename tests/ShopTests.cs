@@ -45,11 +45,6 @@ namespace Tests
             return shop.transform.Find("PackInfo/" + row).GetComponentsInChildren<GUIShopSimpleItem>().Select(i => i.GetComponentInChildren<Text>(true).text).ToArray();
         }
 
-        static int Count(ItemContainer c, string item)
-        {
-            return c.GetSockets().Where(s => s.CurrentItem != null && s.CurrentItem.Name == item).Sum(s => s.Count);
-        }
-
         [Fact]
         public void ShopListsProductsByTabAndTheStoreRefusesPayment()
         {
@@ -75,7 +70,7 @@ namespace Tests
 
             Run("click ShopScreen.PacksOnClick", "click GUIShopPackInfo.OnBuyClick");
             Assert.True(shop.IsShowed);
-            Assert.Equal(0, Count(LevelScene.Player.Inventory.Bag, "Consumed.CannedTuna"));
+            Assert.Equal(0, TradeTests.Count(LevelScene.Player.Inventory.Bag, "Consumed.CannedTuna"));
             Run("click ShopScreen.RespawnOnClick", "click GUIShopDescriptionInfo.OnBuyClick");
             Assert.Equal(1, DataManager.Instance.GetRespawnTabletCount());
             Assert.Empty(EngineLoop.Errors);
@@ -91,9 +86,9 @@ namespace Tests
                 StandInStore.PayPurchases = true;
                 Run("click PlayerScreen.OnShopClick", "click GUIShopPackInfo.OnBuyClick");
                 Assert.False(shop.IsShowed);
-                Assert.Equal(new[] { 20, 3, 3, 2 }, new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.CannedApple", "Consumed.GasCan" }.Select(i => Count(bag, i)));
+                Assert.Equal(new[] { 20, 3, 3, 2 }, new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.CannedApple", "Consumed.GasCan" }.Select(i => TradeTests.Count(bag, i)));
                 Run("click PlayerScreen.OnShopClick", "click ShopScreen.EquipmentOnClick", "click GUIShopItemInfo.OnBuyClick");
-                Assert.Equal(1, Count(bag, "Equipment.Axe"));
+                Assert.Equal(1, TradeTests.Count(bag, "Equipment.Axe"));
                 Run("click PlayerScreen.OnShopClick", "click ShopScreen.RespawnOnClick", "click GUIShopDescriptionInfo.OnBuyClick");
                 Assert.Equal(1 + 3, DataManager.Instance.GetRespawnTabletCount());
                 Assert.Contains("\"respawnTabletCount\":4", File.ReadAllText(Path.Combine(DataPath, "MainProfile.json")));
@@ -114,15 +109,15 @@ namespace Tests
             ItemContainer bag = LevelScene.Player.Inventory.Bag, carrier = LevelScene.Car.Carrier;
             for (int i = 0; i < bag.GetSockets().Length - 1; i++) bag.AddDefaultItem("Equipment.Axe", 1);
             bag.AddDefaultItem("Consumed.CannedTuna", 90);
-            int[] before = new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.GasCan" }.Select(i => Count(carrier, i)).ToArray();
+            int[] before = new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.GasCan" }.Select(i => TradeTests.Count(carrier, i)).ToArray();
             try
             {
                 StandInStore.PayPurchases = true;
                 Run("click PlayerScreen.OnShopClick", "click GUIShopPackInfo.OnBuyClick");
             }
             finally { StandInStore.PayPurchases = false; }
-            Assert.Equal(99, Count(bag, "Consumed.CannedTuna"));
-            Assert.Equal(new[] { before[0] + 11, before[1] + 3, before[2] + 2 }, new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.GasCan" }.Select(i => Count(carrier, i)));
+            Assert.Equal(99, TradeTests.Count(bag, "Consumed.CannedTuna"));
+            Assert.Equal(new[] { before[0] + 11, before[1] + 3, before[2] + 2 }, new[] { "Consumed.CannedTuna", "Consumed.WaterBottle", "Consumed.GasCan" }.Select(i => TradeTests.Count(carrier, i)));
             Assert.Empty(EngineLoop.Errors);
         }
 

@@ -62,7 +62,7 @@ namespace Tests
             return string.Join(", ", Popup.transform.Find(side).GetComponentsInChildren<GUIInventorySocket>().Select(s => s.CurrentItem.Name + " x" + s.CountItems));
         }
 
-        static int Count(ItemContainer c, string item)
+        internal static int Count(ItemContainer c, string item)
         {
             return c.GetSockets().Where(s => s.CurrentItem != null && s.CurrentItem.Name == item).Sum(s => s.Count);
         }

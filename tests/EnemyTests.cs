@@ -86,12 +86,10 @@ namespace Tests
         }
 
         [Fact]
-        public void PatrolZonePausesItsEnemyPast50mHidesItPast80mAndClearsTheDead()
+        public void PatrolZonePausesItsEnemyPast50mAndHidesItPast80m()
         {
-            // The zone's slots all filled by its placed enemy, respawning after 6 s.
-            EnemyPatrolZone zoneAsset = Resources.Load<GameObject>("Prefabs/EnemyPatrolZone").GetComponent<EnemyPatrolZone>();
-            Boot.Set(zoneAsset, "maxCountEnemies", 1);
-            Boot.Set(zoneAsset, "respawnIntervalMin", 0.1f);
+            // The zone's slots all filled by its placed enemy.
+            Boot.Set(Resources.Load<GameObject>("Prefabs/EnemyPatrolZone").GetComponent<EnemyPatrolZone>(), "maxCountEnemies", 1);
             Level level = Enter();
             EnemyControl enemy = ZoneEnemy();
             Transform player = level.Player.transform;
@@ -116,15 +114,40 @@ namespace Tests
             Assert.True(enemy.gameObject.activeSelf);
             Assert.False(enemy.IsPaused);
             Assert.Equal(EnemyStateType.Patrol, State(enemy));
-
-            Kill(enemy);
-            EngineLoop.RunSeconds(5);
-            Assert.True(enemy != null);
-            EngineLoop.RunSeconds(4);
-            Assert.True(enemy == null);
-            // No replacement: its spawn point is searched with a ray to the ground, and the stand-in's rays hit nothing.
-            Assert.Null(ZoneEnemy());
+            Assert.Single(Zone.GetComponentsInChildren<EnemyControl>(true));
             Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void PatrolZoneSpawnsItsMissingEnemiesOnTheGroundAndReplacesTheDeadAfterItsInterval()
+        {
+            // Two slots, one placed enemy; the dead respawn after 6 s.
+            Boot.Set(Resources.Load<GameObject>("Prefabs/EnemyPatrolZone").GetComponent<EnemyPatrolZone>(), "respawnIntervalMin", 0.1f);
+            Enter();
+            Play.RunUntil(() => Zone.GetComponentsInChildren<EnemyControl>(true).Length == 2, 3f);
+            EnemyControl spawned = Zone.GetComponentsInChildren<EnemyControl>(true)[1];
+            AssertOnTheGroundAndPatrolling(spawned);
+
+            Kill(spawned);
+            EngineLoop.RunSeconds(5);
+            Assert.True(spawned != null);
+            Play.RunUntil(() => spawned == null, 3f);
+            Assert.True(spawned == null);
+            EnemyControl replacement = Zone.GetComponentsInChildren<EnemyControl>(true).Last();
+            Assert.NotSame(ZoneEnemy(), replacement);
+            AssertOnTheGroundAndPatrolling(replacement);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>The zone's line down from 50 m above a point within its radius met the terrain; the agent patrols from there.</summary>
+        static void AssertOnTheGroundAndPatrolling(EnemyControl enemy)
+        {
+            Vector3 at = enemy.transform.position, offset = at - Zone.transform.position;
+            Assert.Equal(0f, at.y);
+            Assert.True(new Vector2(offset.x, offset.z).magnitude <= 15f);
+            EngineLoop.RunFrames(3);
+            Assert.Equal(EnemyStateType.Patrol, State(enemy));
+            Assert.True(enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().hasPath);
         }
 
         [Fact]
@@ -296,9 +319,11 @@ namespace Tests
             return level;
         }
 
+        static EnemyPatrolZone Zone { get { return LevelScene.Find<EnemyPatrolZone>("EnemyPatrolZone"); } }
+
         static EnemyControl ZoneEnemy()
         {
-            return LevelScene.Find<EnemyPatrolZone>("EnemyPatrolZone").GetComponentInChildren<EnemyControl>(true);
+            return Zone.GetComponentInChildren<EnemyControl>(true);
         }
 
         static EnemyStateType? State(EnemyControl enemy)

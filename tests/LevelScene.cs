@@ -1,6 +1,6 @@
 // The Level1 scene as the level's scene would hold it, composed from the project's prefabs: the camera
-// and managers' creators, the level's GUI, the "Level" object and the world around it (base, garage,
-// trader, mission givers and helpers, an enemy patrol zone, loot, zones, map points).
+// and managers' creators, the level's GUI, the "Level" object and the world around it (the terrain, base,
+// garage, trader, mission givers and helpers, an enemy patrol zone, loot, zones, map points).
 using System.Collections.Generic;
 using Host;
 using OffroadSurvival;
@@ -61,6 +61,7 @@ namespace Tests
             SpawnZone spawn = Boot.Add<SpawnZone>("SpawnZone", null), spawnFirst = Boot.Add<SpawnZone>("SpawnZoneFirst", null);
             spawn.transform.position = new Vector3(0, 0, 2);
             spawnFirst.transform.position = new Vector3(5, 0, -15);
+            Put("Prefabs/Terrain", 0, 0);
             Put("Prefabs/HomeZone", 0, 0);
             ItemContainer stash = Put<ItemContainer>("Prefabs/BaseStash", -3, 3);
             Garage garage = Put<Garage>("Prefabs/Garage", 12, 0);

@@ -1,6 +1,7 @@
 // Stand-in for Unity: colliders, rigidbodies and physics queries. Nothing is simulated: queries hit
-// nothing, bodies keep the values they are given, and collision or trigger messages are made by a
-// host or test (EngineLoop.Call with a Collision or Collider).
+// only the ground (an active non-trigger MeshCollider, the level's terrain, taken as flat at its
+// height), bodies keep the values they are given, and collision or trigger messages are made by a
+// host or test (EngineLoop.Call with a Collision, EngineLoop.BeginTrigger).
 namespace UnityEngine
 {
     public class Collider : Component
@@ -8,10 +9,21 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] bool m_IsTrigger;
         [SerializeField] PhysicMaterial m_Material;
+        bool ownMaterial;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public PhysicMaterial material { get { return m_Material; } set { m_Material = value; } }
+        /// <summary>As Unity: the collider's own instance of its material, made when first asked for.</summary>
+        public PhysicMaterial material
+        {
+            get
+            {
+                if (m_Material != null && !ownMaterial) m_Material = new PhysicMaterial { name = m_Material.name + " (Instance)" };
+                ownMaterial = true;
+                return m_Material;
+            }
+            set { m_Material = value; ownMaterial = false; }
+        }
     }
 
     public class BoxCollider : Collider { }
@@ -89,21 +101,39 @@ namespace UnityEngine
     {
         Vector3 m_Point;
         float m_Distance;
-#pragma warning disable CS0649 // no query fills a hit in the stand-in
         Collider m_Collider;
-#pragma warning restore CS0649
 
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        public Collider collider { get { return m_Collider; } }
+        public Collider collider { get { return m_Collider; } internal set { m_Collider = value; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
     public class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(origin, direction, out hitInfo, maxDistance); }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = default(RaycastHit); return false; }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Linecast(start, end, out hitInfo); }
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
+
+        /// <summary>Hits the nearest ground that the ray goes down through within maxDistance.</summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            direction = direction.normalized;
+            if (direction.y >= 0f) return false;
+            foreach (MeshCollider ground in Object.FindObjectsOfType<MeshCollider>())
+            {
+                if (!ground.enabled || ground.isTrigger || (layerMask & (1 << ground.gameObject.layer)) == 0) continue;
+                float distance = (origin.y - ground.transform.position.y) / -direction.y;
+                if (distance < 0f || distance > maxDistance || hitInfo.collider != null && distance >= hitInfo.distance) continue;
+                hitInfo.point = origin + direction * distance;
+                hitInfo.distance = distance;
+                hitInfo.collider = ground;
+            }
+            return hitInfo.collider != null;
+        }
+
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(start, end - start, out hitInfo, Vector3.Distance(start, end), layerMask); }
     }
 }

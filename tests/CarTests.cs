@@ -206,21 +206,23 @@ namespace Tests
             EnemyControl enemy = PatrolEnemy();
             EngineLoop.BeginTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), car.GetComponent<Collider>());
             EngineLoop.BeginTrigger(enemy.transform.Find("AttackZone").GetComponent<Collider>(), car.GetComponent<Collider>());
-            EngineLoop.RunSeconds(3);
             CarModItem body = car.CarModSystem.FoundItem(CarModType.Body);
             CarModItem[] parts = car.CarModSystem.Sockets.Select(s => s.CurrentItem).Where(i => i != body).ToArray();
 
-            EngineLoop.Call(enemy, "OnHit");
+            // The enemy's swings, one on each of its cooldowns.
+            Play.RunUntil(() => body.Durability < 100f, 3f);
             Assert.InRange(body.Durability, 90f, 95f);
             Assert.Equal(body.Durability, car.ParamSystem.FindParam(ParameterType.HealthLevel).Current);
             Assert.All(parts, p => Assert.Equal(100f, p.Durability));
 
-            while (body.Durability > 0f) EngineLoop.Call(enemy, "OnHit");
+            body.Durability = 1f;
+            Play.RunUntil(() => body.Durability == 0f, 3f);
             Assert.True(rcc.engineRunning);
-            EngineLoop.Call(enemy, "OnHit");
+            Play.RunUntil(() => parts.Any(p => p.Durability < 100f), 3f);
             Assert.Single(parts, p => p.Durability < 100f);
 
-            for (int i = 0; i < 1000 && rcc.engineRunning; i++) EngineLoop.Call(enemy, "OnHit");
+            foreach (CarModItem part in parts) part.Durability = 1f;
+            Play.RunUntil(() => !rcc.engineRunning, 3f);
             Assert.False(rcc.engineRunning);
             Assert.Single(parts, p => p.Durability == 0f);
             Assert.True(CarScreen("CheckEngine").gameObject.activeSelf);

@@ -60,18 +60,19 @@ namespace Tests
             EngineLoop.RunFrames(3);
             Assert.Equal(EnemyStateType.Attack, State(enemy));
             Animator animator = enemy.GetComponent<Animator>();
-            Assert.True(animator.GetBool("Attack"));
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
 
-            float health = targetParams.FindParam(ParameterType.HealthLevel).Current;
-            EngineLoop.Call(enemy, "OnHit");
-            float damage = health - targetParams.FindParam(ParameterType.HealthLevel).Current;
-            Assert.InRange(damage, 5f, 10f);
-            ScriptableObject.CreateInstance<EnemyAttackState>().OnStateExit(animator, default(AnimatorStateInfo), 0);
+            // A swing hits halfway; the next comes after the swing's end and the 1.5 s cooldown.
+            Func<float> health = () => targetParams.FindParam(ParameterType.HealthLevel).Current;
+            float before = health();
+            Play.RunUntil(() => health() < before, 1f);
+            Assert.InRange(before - health(), 5f, 10f);
+            float hitAt = Time.time;
+            before = health();
+            EngineLoop.RunSeconds(0.6f);
             Assert.True(animator.GetBool("waitAttack"));
-            EngineLoop.RunSeconds(1.4f);
-            Assert.True(animator.GetBool("waitAttack"));
-            EngineLoop.RunSeconds(0.2f);
-            Assert.False(animator.GetBool("waitAttack"));
+            Play.RunUntil(() => health() < before, 3f);
+            Assert.InRange(Time.time - hitAt, 2.4f, 2.6f);
 
             EngineLoop.EndTrigger(reach, body);
             EngineLoop.RunFrames(3);
@@ -289,24 +290,21 @@ namespace Tests
             return enemy;
         }
 
-        /// <summary>The player's blows (the attack animation's event) with the enemy in the weapon's reach.</summary>
+        /// <summary>The player's blows (taps of the attack button) with the enemy in the weapon's reach.</summary>
         static void Hit(EnemyControl enemy, int blows)
         {
             Collider weapon = LevelScene.Player.transform.Find("Weapon").GetComponent<Collider>(), body = enemy.GetComponent<Collider>();
             EngineLoop.BeginTrigger(weapon, body);
-            EngineLoop.Frame();
-            for (int i = 0; i < blows && enemy.IsActived; i++)
-            {
-                EngineLoop.Call(LevelScene.Player, "AttackEvent");
-                EngineLoop.Frame();
-            }
+            for (int i = 0; i < blows && enemy.IsActived; i++) Play.Swing();
             EngineLoop.EndTrigger(weapon, body);
             EngineLoop.Frame();
         }
 
+        /// <summary>The last blow, on an enemy with 1 health left.</summary>
         static void Kill(EnemyControl enemy)
         {
-            Hit(enemy, 40);
+            enemy.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel).Current = 1f;
+            Hit(enemy, 1);
             Assert.False(enemy.IsActived);
         }
 

@@ -201,19 +201,17 @@ namespace Tests
             EquipmentItem axe = player.Inventory.Equipment.FoundItem(EquipmentType.Weapon), jacket = player.Inventory.Equipment.FoundItem(EquipmentType.Bodywear);
             EnemyControl enemy = GameObject.Find("EnemyPatrolZone").GetComponentInChildren<EnemyControl>();
             EngineLoop.BeginTrigger(player.transform.Find("Weapon").GetComponent<Collider>(), enemy.GetComponent<Collider>());
-            EngineLoop.BeginTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), body);
-            EngineLoop.BeginTrigger(enemy.transform.Find("AttackZone").GetComponent<Collider>(), body);
-            EngineLoop.RunSeconds(2);
-
-            EngineLoop.Call(player, "AttackEvent");
+            Play.Swing();
             Assert.InRange(axe.Durability, 90f, 99f);
             Assert.Equal(12f, jacket.Durability);
 
             float axeWorn = axe.Durability;
-            EngineLoop.Call(enemy, "OnHit");
+            EngineLoop.BeginTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), body);
+            EngineLoop.BeginTrigger(enemy.transform.Find("AttackZone").GetComponent<Collider>(), body);
+            Play.RunUntil(() => jacket.Durability < 12f, 3f);
             Assert.InRange(jacket.Durability, 2f, 11f);
             Assert.Equal(10f, Play.Param(ParameterType.Defense).Current);
-            for (int i = 0; i < 12 && jacket.Durability > 0f; i++) EngineLoop.Call(enemy, "OnHit");
+            Play.RunUntil(() => jacket.Durability == 0f, 8f);
 
             Assert.Equal(0f, jacket.Durability);
             Assert.Equal(axeWorn, axe.Durability);

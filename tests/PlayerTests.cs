@@ -40,6 +40,16 @@ namespace Tests
             if (hidden) RunUntil(() => Remark() == null, 3f);
         }
 
+        /// <summary>A tap of the attack button (down for a frame, then up) and the swing that it starts played out.</summary>
+        public static void Swing()
+        {
+            var button = LevelScene.Screen<PlayerScreen>().GetComponentInChildren<GUIButtonPointer>();
+            button.OnPointerDown(new PointerEventData(null));
+            EngineLoop.Frame();
+            button.OnPointerUp(new PointerEventData(null));
+            EngineLoop.RunSeconds(0.85f);
+        }
+
         public static Parameter Param(ParameterType type) { return LevelScene.Player.GetComponent<ParametersSystem>().FindParam(type); }
         public static Collider Body { get { return LevelScene.Player.GetComponent<CapsuleCollider>(); } }
         public static Collider Detector { get { return LevelScene.Player.transform.Find("ZoneDetector").GetComponent<Collider>(); } }
@@ -118,6 +128,8 @@ namespace Tests
             Input.SetAxis("Horizontal", 0f);
             Input.SetAxis("Vertical", 1f);
             EngineLoop.RunSeconds(2f);
+            // The steps sound of the ground that the walk finds under the player: the terrain's snow.
+            Assert.True(Played("sfx_step_snow_l") || Played("sfx_step_snow_r"));
             Input.SetAxis("Vertical", 0f);
             EngineLoop.RunSeconds(1f);
 
@@ -150,28 +162,30 @@ namespace Tests
             PlayerControl player = Begin(1f);
             var enemy = LevelScene.Find<EnemyControl>("Enemy");
             Parameter enemyHealth = enemy.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel);
-            Collider weapon = player.transform.Find("Weapon").GetComponent<Collider>();
             var button = LevelScene.Screen<PlayerScreen>().GetComponentInChildren<GUIButtonPointer>();
-
-            button.OnPointerDown(new PointerEventData(null));
+            Collider weapon = player.transform.Find("Weapon").GetComponent<Collider>();
             Input.SetAxis("Vertical", 1f);
-            EngineLoop.RunSeconds(0.5f);
-            Assert.True(player.GetComponent<Animator>().GetBool("isAttack"));
-            Assert.Equal(0f, player.GetComponent<PlayerMoveControl>().CurrentSpeed);
-
-            EngineLoop.Call(player, "AttackEvent");
-            Assert.True(Played("sfx_miss"));
             EngineLoop.BeginTrigger(weapon, enemy.GetComponent<CapsuleCollider>());
+            button.OnPointerDown(new PointerEventData(null));
             EngineLoop.Frame();
-            EngineLoop.Call(player, "AttackEvent");
+            button.OnPointerUp(new PointerEventData(null));
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+            Assert.Equal(0f, player.GetComponent<PlayerMoveControl>().CurrentSpeed);
+            Assert.Equal(100f, enemyHealth.Current);
+            EngineLoop.RunSeconds(0.2f);
             Assert.InRange(100f - enemyHealth.Current, 5f, 10f);
             Assert.True(Played("sfx_fist"));
 
-            button.OnPointerUp(new PointerEventData(null));
-            ScriptableObject.CreateInstance<AttackState>().OnStateExit(player.GetComponent<Animator>(), default, 0);
-            EngineLoop.RunSeconds(0.5f);
-            Assert.False(player.GetComponent<Animator>().GetBool("isAttack"));
+            float health = enemyHealth.Current;
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(health, enemyHealth.Current);
             Assert.True(player.GetComponent<PlayerMoveControl>().CurrentSpeed > 1f);
+
+            EngineLoop.EndTrigger(weapon, enemy.GetComponent<CapsuleCollider>());
+            Swing();
+            Assert.True(Played("sfx_miss"));
+            Assert.Equal(health, enemyHealth.Current);
             Assert.Empty(EngineLoop.Errors);
         }
 
@@ -185,15 +199,13 @@ namespace Tests
 
             EngineLoop.BeginTrigger(weapon, Body);
             EngineLoop.BeginTrigger(weapon, LevelScene.Car.GetComponent<BoxCollider>());
-            EngineLoop.Frame();
-            EngineLoop.Call(player, "AttackEvent");
+            Swing();
             Assert.True(Played("sfx_miss"));
             Assert.Equal((100f, 100f), (health.Current, carHealth.Current));
 
             EngineLoop.BeginTrigger(weapon, enemy.GetComponent<CapsuleCollider>());
-            EngineLoop.Frame();
             enemy.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel).Current = 0f;
-            EngineLoop.Call(player, "AttackEvent");
+            Swing();
             Assert.True(Played("sfx_miss"));
         }
 
@@ -203,13 +215,14 @@ namespace Tests
             PlayerControl player = Begin(1f);
             var enemy = LevelScene.Find<EnemyControl>("Enemy");
             Param(ParameterType.Defense).Current = 50f;
+            EngineLoop.BeginTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), Body);
             EngineLoop.BeginTrigger(enemy.transform.Find("AttackZone").GetComponent<Collider>(), Body);
-            EngineLoop.RunFrames(2);
 
-            EngineLoop.Call(enemy, "OnHit");
+            RunUntil(() => Param(ParameterType.HealthLevel).Current < 100f, 3f);
             Assert.InRange(100f - Param(ParameterType.HealthLevel).Current, 2.5f, 5f);
             Assert.Equal(Param(ParameterType.HealthLevel).Current.ToString("0") + "/100", Text<PlayerScreen>("Bars/HealthBar/Health"));
-            for (int i = 0; i < 50 && player.IsActived; i++) EngineLoop.Call(enemy, "OnHit");
+            Param(ParameterType.HealthLevel).Current = 8f;
+            RunUntil(() => !player.IsActived, 8f);
 
             Assert.False(player.IsActived);
             Assert.True(Saved().isDead);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop (not a Unity API): it keeps the live objects, calls the lifecycle
 // methods by name as Unity does (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
-// OnDestroy), runs coroutines and Invoke timers, destroys at the end of the frame and loads scenes.
+// OnDestroy), runs coroutines, Invoke timers and the Animators' update, destroys at the end of the
+// frame and loads scenes.
 // A host or a test drives it with Frame/RunFrames/RunSeconds; Reset empties the world between tests.
 using System;
 using System.Collections;
@@ -83,6 +84,8 @@ namespace UnityEngine
             context.Run();
             RunInvokes();
             ResumeCoroutines();
+            foreach (Behaviour b in behaviours.ToArray())
+                if (b is Animator animator && b.started && !b.destroyed && b.isActiveAndEnabled) animator.Tick();
             Each("LateUpdate");
             foreach (AsyncOperation op in operations.ToArray()) op.Tick();
             operations.RemoveAll(op => op.isDone);

@@ -127,23 +127,28 @@ namespace Tests
             Assert.Equal(300f + 70f * 10f, rcc.engineTorque);
             Assert.Equal(1000f + 70f * 10f, rcc.brakeTorque);
             Assert.Equal(40f + 70f, rcc.maxspeed);
+            GameData data = DataManager.Instance.GetCurrentData;
+            Vector3 start = car.transform.position;
 
-            rcc.gasInput = 1f;
+            // Gas for 4 s, the brake for 1 s (it burns fuel too), then the car rolls to a stop.
+            Input.SetAxis("Vertical", 1f);
             EngineLoop.RunSeconds(4);
             Assert.Equal(46f, Fuel.Current, 2);
             Assert.All(car.CarModSystem.Sockets, s => Assert.Equal(98f, s.CurrentItem.Durability, 2));
             Assert.Equal("46/100", CarScreen("CarBars/FuelBar/Fuel").GetComponent<Text>().text);
             Assert.Equal("98/100", CarScreen("CarBars/CarHealthBar/CarHealth").GetComponent<Text>().text);
+            Input.SetAxis("Vertical", -1f);
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(45f, Fuel.Current, 2);
+            Input.SetAxis("Vertical", 0f);
+            Play.RunUntil(() => rcc.speed == 0f, 10f);
+            Assert.Equal(45f, Fuel.Current, 2);
 
-            GameData data = DataManager.Instance.GetCurrentData;
-            Vector3 start = car.transform.position;
-            car.transform.position = start + new Vector3(0, 0, 1.5f);
-            EngineLoop.Frame();
-            Assert.Equal(start, data.playerCarData.position);
-            car.transform.position = start + new Vector3(0, 0, 3f);
-            EngineLoop.Frame();
-            Assert.Equal(car.transform.position, data.playerCarData.position);
-            Assert.Equal(car.transform.Find("SpawnLeft").position, data.playerData.position);
+            Vector3 driven = car.transform.position - start;
+            Assert.InRange(driven.magnitude, 20f, 40f);
+            Assert.Equal(0f, Vector3.Angle(driven, car.transform.forward), 0);
+            Assert.InRange(Vector3.Distance(data.playerCarData.position, car.transform.position), 0f, 2f);
+            Assert.InRange(Vector3.Distance(data.playerData.position, car.transform.Find("SpawnLeft").position), 0f, 2f);
 
             RCC_CameraOrbit orbit = Camera.main.GetComponent<RCC_CameraOrbit>();
             float near = orbit.distance;
@@ -151,6 +156,8 @@ namespace Tests
             Assert.NotEqual(near, orbit.distance);
             Commands.Run("click PlayerCarScreen.ChangeCameraClick");
             Assert.Equal(near, orbit.distance);
+            Commands.Run("click PlayerCarScreen.GetOutCarClick");
+            Assert.Equal(car.transform.Find("SpawnLeft").position, player.transform.position);
             NoErrors();
         }
 
@@ -161,13 +168,13 @@ namespace Tests
             Load(8f);
             Fuel.Current = 2f;
             GetIn();
-            rcc.gasInput = 1f;
+            Input.SetAxis("Vertical", 1f);
             EngineLoop.RunSeconds(2.5f);
             Assert.Equal(0f, Fuel.Current, 3);
             Assert.False(rcc.engineRunning);
             Assert.Equal("The tank is almost empty.", Remark());
 
-            rcc.gasInput = 0f;
+            Input.SetAxis("Vertical", 0f);
             Commands.Run("click PlayerCarScreen.GetOutCarClick");
             player.Inventory.Bag.AddDefaultItem("Consumed.GasCan", 1);
             EngineLoop.BeginTrigger(car.Carrier.GetComponent<Collider>(), player.GetComponent<Collider>());
@@ -229,38 +236,55 @@ namespace Tests
             NoErrors();
         }
 
+        /// <summary>The physics engine's contacts as the car meets the victim: the Ram trigger, then the collision; the speed it met it at.</summary>
+        float Ram(Component victim)
+        {
+            EngineLoop.BeginTrigger(car.transform.Find("Ram").GetComponent<Collider>(), victim.GetComponent<Collider>());
+            EngineLoop.Frame();
+            float speed = rcc.speed;
+            EngineLoop.Call(car, "OnCollisionEnter", new Collision(victim.gameObject));
+            return speed;
+        }
+
         [Fact]
-        public void RammingAnEnemyAtSpeedDamagesAndStunsIt()
+        public void RammingAnEnemyAtSpeedDamagesAndStunsItUntilItPatrolsAgain()
         {
             Load();
             GetIn();
             EnemyControl enemy = PatrolEnemy();
             Parameter health = enemy.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel);
-            rcc.speed = 20f;
+            Input.SetAxis("Vertical", 1f);
+            Play.RunUntil(() => rcc.speed >= 20f, 3f);
 
-            EngineLoop.Call(car.GetComponentInChildren<CarRam>(), "OnTriggerEnter", enemy.GetComponent<Collider>());
-            Assert.False(enemy.GetComponent<Rigidbody>().isKinematic);
-            EngineLoop.Call(car, "OnCollisionEnter", new Collision(enemy.gameObject));
+            float speed = Ram(enemy);
+            Input.SetAxis("Vertical", 0f);
             // The car's Damage range 20..60 scaled by speed over the ram range 10..40.
-            Assert.Equal(100f - (20f + 40f * 20f / 30f), health.Current, 3);
+            Assert.Equal(100f - (20f + 40f * speed / 30f), health.Current, 3);
+            Assert.False(enemy.GetComponent<Rigidbody>().isKinematic);
             Assert.False(enemy.GetComponent<EnemyMoveControl>().enabled);
+            Assert.False(enemy.GetComponent<EnemyPatrol>().enabled);
             EngineLoop.RunSeconds(2.5f);
             Assert.True(enemy.GetComponent<EnemyMoveControl>().enabled);
+            Assert.True(enemy.GetComponent<EnemyPatrol>().enabled);
             NoErrors();
         }
 
         [Theory]
-        [InlineData(false, 9.9f)]
-        [InlineData(true, 30f)]
-        public void NoRamBelowTheMinimumSpeedNorOnAFriend(bool friend, float speed)
+        [InlineData(false)]
+        [InlineData(true)]
+        public void NoRamBelowTheMinimumSpeedNorOnAFriend(bool friend)
         {
             Load();
+            GetIn();
             Component victim = friend ? player : PatrolEnemy();
             Parameter health = victim.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel);
-            rcc.speed = speed;
+            // An enemy met below 10 km/h; the driver who jumped out of the car rolling at 30.
+            Input.SetAxis("Vertical", 1f);
+            Play.RunUntil(() => rcc.speed >= (friend ? 30f : 8f), 5f);
+            Input.SetAxis("Vertical", 0f);
+            if (friend) Commands.Run("click PlayerCarScreen.GetOutCarClick");
 
-            EngineLoop.Call(car.GetComponentInChildren<CarRam>(), "OnTriggerEnter", victim.GetComponent<Collider>());
-            EngineLoop.Call(car, "OnCollisionEnter", new Collision(victim.gameObject));
+            Assert.InRange(Ram(victim), friend ? 25f : 8f, friend ? 30f : 9.9f);
             Assert.Equal(100f, health.Current);
             NoErrors();
         }

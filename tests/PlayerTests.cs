@@ -40,13 +40,19 @@ namespace Tests
             if (hidden) RunUntil(() => Remark() == null, 3f);
         }
 
-        /// <summary>A tap of the attack button (down for a frame, then up) and the swing that it starts played out.</summary>
-        public static void Swing()
+        /// <summary>A tap of the attack button: down for a frame, then up.</summary>
+        public static void Tap()
         {
             var button = LevelScene.Screen<PlayerScreen>().GetComponentInChildren<GUIButtonPointer>();
             button.OnPointerDown(new PointerEventData(null));
             EngineLoop.Frame();
             button.OnPointerUp(new PointerEventData(null));
+        }
+
+        /// <summary>A tap and the swing that it starts played out.</summary>
+        public static void Swing()
+        {
+            Tap();
             EngineLoop.RunSeconds(0.85f);
         }
 
@@ -162,13 +168,10 @@ namespace Tests
             PlayerControl player = Begin(1f);
             var enemy = LevelScene.Find<EnemyControl>("Enemy");
             Parameter enemyHealth = enemy.GetComponent<ParametersSystem>().FindParam(ParameterType.HealthLevel);
-            var button = LevelScene.Screen<PlayerScreen>().GetComponentInChildren<GUIButtonPointer>();
             Collider weapon = player.transform.Find("Weapon").GetComponent<Collider>();
             Input.SetAxis("Vertical", 1f);
             EngineLoop.BeginTrigger(weapon, enemy.GetComponent<CapsuleCollider>());
-            button.OnPointerDown(new PointerEventData(null));
-            EngineLoop.Frame();
-            button.OnPointerUp(new PointerEventData(null));
+            Tap();
             EngineLoop.RunSeconds(0.3f);
             Assert.True(player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Attack"));
             Assert.Equal(0f, player.GetComponent<PlayerMoveControl>().CurrentSpeed);

@@ -95,7 +95,7 @@ namespace UnityEngine
             if (playing.length <= 0f) return;
             foreach (ClipEvent e in playing.events ?? new ClipEvent[0])
                 if (e.time >= from && e.time < Mathf.Min(time, playing.length) && current == playing)
-                    foreach (Behaviour b in gameObject.GetComponents<Behaviour>()) EngineLoop.Call(b, e.functionName);
+                    EngineLoop.Send(gameObject, e.functionName);
             if (current != playing || time < playing.length) return;
             next = Pick(playing.transitions, true);
             if (next != null) Enter(next);

@@ -84,8 +84,7 @@ namespace UnityEngine
             context.Run();
             RunInvokes();
             ResumeCoroutines();
-            foreach (Behaviour b in behaviours.ToArray())
-                if (b is Animator animator && b.started && !b.destroyed && b.isActiveAndEnabled) animator.Tick();
+            foreach (Animator animator in Running().OfType<Animator>()) animator.Tick();
             Each("LateUpdate");
             foreach (AsyncOperation op in operations.ToArray()) op.Tick();
             operations.RemoveAll(op => op.isDone);
@@ -102,8 +101,13 @@ namespace UnityEngine
 
         static void Each(string message)
         {
-            foreach (Behaviour b in behaviours.ToArray())
-                if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, message);
+            foreach (Behaviour b in Running()) Call(b, message);
+        }
+
+        /// <summary>The started, live and enabled behaviours, each checked as it is reached.</summary>
+        static IEnumerable<Behaviour> Running()
+        {
+            return behaviours.ToArray().Where(b => b.started && !b.destroyed && b.isActiveAndEnabled);
         }
 
         sealed class Contact
@@ -143,8 +147,14 @@ namespace UnityEngine
 
         static void Touch(Contact c, string message)
         {
-            foreach (Behaviour b in c.trigger.go.components.OfType<Behaviour>().ToArray()) Call(b, message, c.other);
-            foreach (Behaviour b in c.other.go.components.OfType<Behaviour>().ToArray()) Call(b, message, c.trigger);
+            Send(c.trigger.go, message, c.other);
+            Send(c.other.go, message, c.trigger);
+        }
+
+        /// <summary>A message to every behaviour on the object, as the engine sends it.</summary>
+        internal static void Send(GameObject go, string message, params object[] args)
+        {
+            foreach (Behaviour b in go.components.OfType<Behaviour>().ToArray()) Call(b, message, args);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int parameters)

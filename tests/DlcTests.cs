@@ -163,6 +163,7 @@ namespace Tests
                 server.Finish();
                 BundleServer.WaitFor(() => downloader.bytesText.text == "Canceled", "the cancel");
                 Assert.Equal("0 %", downloader.progressText.text);
+                Assert.False(File.Exists(DlcFile));
                 Commands.Run("wait 1");
                 Assert.False(DLCManager.Instance.IsDLCLoaded("level1"));
                 Assert.Equal(0, PlayerPrefs.GetInt(CheckForDownloadDlc.SUCCESS_DLC_DOWNLOADED, 0));

@@ -51,6 +51,8 @@ namespace Tests
 
             Assert.Equal("Brr, it is cold out here.", service.GetTextByKey("remark.outdoor"));
             Assert.Equal("no.such.key", service.GetTextByKey("no.such.key"));
+            // A table saved with Windows line ends reads the same.
+            Assert.Equal(new[,] { { "a", "c", null }, { "b", "d", null } }, CSVReader.SplitCsvGrid("a,b\r\nc,d"));
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Tests
         static string Label { get { return Canvas.Find("ButtonShowRatingWindows/Text").GetComponent<Text>().text; } }
 
         [Theory]
-        [InlineData(2, "ButtonEmail", "ButtonRateUs", "ButtonSendEmail.OnClikedSendEmail", "mailto:support%40studio.example?subject=Offroad%20Survival&body=")]
-        [InlineData(3, "ButtonRateUs", "ButtonEmail", "ButtonRateUs.OnClikedRateUs", "https://play.google.com/store/apps/details?id=com.example.game")]
+        [InlineData(2, "ButtonEmail", "ButtonRateUs", "ButtonSendEmail.OnClikedSendEmail", "mailto:support%40example.com?subject=Offroad%20Survival&body=")]
+        [InlineData(3, "ButtonRateUs", "ButtonEmail", "ButtonRateUs.OnClikedRateUs", "https://play.google.com/store/apps/details?id=com.example.offroadsurvival")]
         public void RatingOffersStoreFromThreeAndAHalfStarsElseMailAndRemembersIt(int star, string shown, string hidden, string handler, string url)
         {
             Run("click ButtonShowRatingWindows.OnClicked", "click StarsManager.OnClicked " + star);

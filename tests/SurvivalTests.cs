@@ -40,6 +40,16 @@ namespace Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        [Fact]
+        public void ABuffTheConfigHasNoEntryForIsLeftOutAndTheOthersRun()
+        {
+            var config = Resources.Load<OffroadSurvival.Config.BuffsConfig>("Configs/BuffsConfig");
+            config.buffs = new[] { config.buffs[0], config.buffs[1] };
+            Begin(2.1f);
+            Assert.Equal((99f, 99f), (Param(ParameterType.HungryLevel).Current, Param(ParameterType.ThirstLevel).Current));
+            Assert.Empty(EngineLoop.Errors);
+        }
+
         [Theory]
         [InlineData(ParameterType.HungryLevel, "You starved to death.")]
         [InlineData(ParameterType.ThirstLevel, "You died of thirst.")]

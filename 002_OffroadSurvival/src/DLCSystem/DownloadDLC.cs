@@ -227,6 +227,7 @@ namespace DLCSystem
             if (cancelled == true)
             {
                 Debug.Log("Canceled");
+                File.Delete(Path.Combine(savePath, fileName));
                 downloading = false;
                 finished = true; //true
             }
@@ -244,6 +245,7 @@ namespace DLCSystem
             else
             {
                 Debug.Log("Download error! Info: " + e.Error.ToString());
+                downloading = false;
                 File.Delete(Path.Combine(savePath, fileName));
                 if(downloadButton != null)
                 {
@@ -258,7 +260,7 @@ namespace DLCSystem
 
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            progress = e.BytesReceived * 100 / e.TotalBytesToReceive;
+            progress = e.ProgressPercentage;
             bytes = (e.BytesReceived / 1000) + " / " + (e.TotalBytesToReceive / 1000);
         }
 
@@ -300,6 +302,7 @@ namespace DLCSystem
             {
                 Debug.Log("Failed to load bundle " + currentDLC.Name);
                 loadingBundle = false;
+                onError?.Invoke();
                 yield break;
             }
             loadingBundle = false;

@@ -40,7 +40,7 @@ namespace OffroadSurvival
 
         /// <summary>
         /// Uses the first config entry whose data type matches. If no entry exists, it returns
-        /// null.
+        /// null and AddBuff adds nothing.
         /// </summary>
         Buff createBuff(BuffType buffType)
         {
@@ -74,7 +74,9 @@ namespace OffroadSurvival
 
         public void AddBuff(BuffType buffType)
         {
-            buffs.Add(createBuff(buffType));
+            Buff buff = createBuff(buffType);
+            if(buff != null)
+                buffs.Add(buff);
         }
 
         /// <summary>

@@ -280,6 +280,16 @@ namespace OffroadSurvival
 			dataDirty = false;
 		}
 
+		private void OnApplicationPause(bool paused)
+		{
+			if( paused && dataDirty ) DefferSave();
+		}
+
+		private void OnApplicationQuit()
+		{
+			if( dataDirty ) DefferSave();
+		}
+
 		private void AddItemConfigArrayToBase(ItemConfig[] items)
 		{
 			foreach(ItemConfig itemConfig in items)

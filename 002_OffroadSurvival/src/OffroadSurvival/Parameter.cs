@@ -214,9 +214,8 @@ namespace OffroadSurvival
             if (unchanged)
                 return;
 
-            // prevValue is the modified but unclamped value, so it can differ from the Current
-            // that was reported before.
-            float prevValue = current.CurValue;
+            // prevValue is the Current that was reported before.
+            float prevValue = Current;
             current.CurValue = value;
             float newValue = Current;
             // Бросаем событие изменения только если стоит обработчик и если значение изменилось

@@ -185,7 +185,8 @@ namespace OffroadSurvival
         private void OnDestroy()
         {
             paramSystem.RemoveListener(this);
-            playerScreen.ClearListener();
+            if (playerScreen != null)
+                playerScreen.ClearListener();
         }
 
         public void UpdateMoveInputs(float moveDirect)

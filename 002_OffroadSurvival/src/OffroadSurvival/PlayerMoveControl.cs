@@ -57,7 +57,7 @@ namespace OffroadSurvival
             {
                 charControl.Move(moveOn);
 
-                if (moveOn.x * moveOn.z != 0)
+                if (moveOn.x != 0 || moveOn.z != 0)
                 {
                     Singleton<DataManager>.Instance.UpdatePlayerPosition(transform);
                 }

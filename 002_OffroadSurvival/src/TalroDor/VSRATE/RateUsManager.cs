@@ -114,10 +114,11 @@ namespace TalroDor.VSRATE
             buttonRateUs.SetActive(false);
             buttonWriteUs.SetActive(false);
             panel.SetActive(false);
+        }
 
-            email = "support@studio.example";
-            bundleIdAndroid = "com.example.game";
-            iD_iOS = "123";
+        void OnDestroy()
+        {
+            StarsManager.onNewratingEvent -= onNewratingEvent;
         }
 
         void onNewratingEvent(int num)

@@ -8,7 +8,7 @@ namespace VALRABEX.Localization
 	{
 		public static string[,] SplitCsvGrid(string csvText)
 		{
-			string[] lines = System.Text.RegularExpressions.Regex.Split(csvText, Environment.NewLine);
+			string[] lines = System.Text.RegularExpressions.Regex.Split(csvText, "\r\n|\r|\n");
 						
 			int rowsCount = 0;
 			for (int i = 0; i < lines.Length; i++)

@@ -54,11 +54,11 @@ namespace VALRABEX.Utilites
             path += "url=" + ANDROID_URL_CONSTANT_PART + bundle;
             if (!string.IsNullOrEmpty(title))
             {
-                path += "&title=" + title;
+                path += "&title=" + System.Uri.EscapeDataString(title);
             }
             if (!string.IsNullOrEmpty(description))
             {
-                path += "&description=" + description;
+                path += "&description=" + System.Uri.EscapeDataString(description);
             }
             return path;
         }

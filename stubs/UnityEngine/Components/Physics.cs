@@ -1,7 +1,7 @@
 // Stand-in for Unity: colliders, rigidbodies and physics queries. Nothing is simulated: queries hit
 // only the ground (an active non-trigger MeshCollider, the level's terrain, taken as flat at its
-// height), bodies keep the values they are given, and collision or trigger messages are made by a
-// host or test (EngineLoop.Call with a Collision, EngineLoop.BeginTrigger).
+// height), bodies keep the values they are given (a kinematic one no velocity), and collision or
+// trigger messages are made by a host or test (EngineLoop.Call with a Collision, EngineLoop.BeginTrigger).
 namespace UnityEngine
 {
     public class Collider : Component
@@ -61,13 +61,15 @@ namespace UnityEngine
         [SerializeField] float m_Mass = 1f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
+        Vector3 m_Velocity, m_AngularVelocity;
 
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
+        /// <summary>A body made kinematic loses its velocities; a kinematic body ignores velocities set on it, as in Unity.</summary>
+        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; if (value) m_Velocity = m_AngularVelocity = Vector3.zero; } }
         public bool freezeRotation { get; set; }
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
+        public Vector3 velocity { get { return m_Velocity; } set { if (!m_IsKinematic) m_Velocity = value; } }
+        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { if (!m_IsKinematic) m_AngularVelocity = value; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
         /// <summary>Changes velocity as one physics step of the force would; a kinematic body ignores forces.</summary>

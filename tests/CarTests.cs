@@ -258,14 +258,21 @@ namespace Tests
 
             float speed = Ram(enemy);
             Input.SetAxis("Vertical", 0f);
-            // The car's Damage range 20..60 scaled by speed over the ram range 10..40.
-            Assert.Equal(100f - (20f + 40f * speed / 30f), health.Current, 3);
+            // The car's Damage range 20..60 by where the speed lies in the ram range 10..40.
+            Assert.Equal(100f - (20f + 40f * (speed - 10f) / 30f), health.Current, 3);
             Assert.False(enemy.GetComponent<Rigidbody>().isKinematic);
             Assert.False(enemy.GetComponent<EnemyMoveControl>().enabled);
             Assert.False(enemy.GetComponent<EnemyPatrol>().enabled);
             EngineLoop.RunSeconds(2.5f);
             Assert.True(enemy.GetComponent<EnemyMoveControl>().enabled);
             Assert.True(enemy.GetComponent<EnemyPatrol>().enabled);
+
+            // Above the ram range the damage is the most the car does.
+            float left = health.Current;
+            Input.SetAxis("Vertical", 1f);
+            Play.RunUntil(() => rcc.speed >= 45f, 5f);
+            Assert.True(Ram(enemy) >= 45f);
+            Assert.Equal(left - 60f, health.Current, 3);
             NoErrors();
         }
 

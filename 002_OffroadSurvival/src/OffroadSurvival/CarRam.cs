@@ -49,10 +49,9 @@ namespace OffroadSurvival
 					&& CheckForEnemies(recv) && recv.IsActived)
 				{
 					Parameter p = paramSystem.FindParam(ParameterType.Damage);
-					// Speed is divided by the range width, not offset by the minimum, so with min
-					// 10, max 30 and speed 20 the ratio is 1.0 and damage reaches p.Max; higher
-					// speeds exceed it.
-					float speedRatio = carControl.speed / (maxVelocityByRam - minVelocityByRam);
+					// Where the speed lies between the minimum and the maximum, from 0 to 1: with
+					// min 10, max 30 and speed 20 the ratio is 0.5; at max and above damage is p.Max.
+					float speedRatio = Mathf.Clamp01((carControl.speed - minVelocityByRam) / (maxVelocityByRam - minVelocityByRam));
 					float damageValue = p.Min + (p.Max - p.Min) * speedRatio;
 					recv.ReceiveDamage(damageValue);
 

@@ -3,6 +3,7 @@ using System.Linq;
 using Host;
 using OffroadSurvival;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -44,6 +45,19 @@ namespace Tests
             WalkIn();
             Assert.Equal(new[] { "Garage", "Get in" }, CarTests.Offered());
             CarTests.NoErrors();
+        }
+
+        [Fact]
+        public void ACarTheSceneHoldsIsTheGaragesCarAndIsBroughtBackToIt()
+        {
+            SceneManager.sceneLoaded += (scene, mode) => Object.Instantiate(Resources.Load<GameObject>("Prefabs/PlayerCar")).name = "PlayerCar";
+            LevelScene.Load();
+            GUIController.Instance.ShowLastScreen();
+            Transform placed = GameObject.Find("PlayerCar").transform;
+            placed.position = new Vector3(60, 0, 60);
+            Commands.Run("click PlayerScreen.OpenMap");
+            Commands.Run("click LocalMapScreen.TeleportToBase");
+            Assert.Equal(LevelScene.Level.Garage.transform.Find("CarSpawn").position, placed.position);
         }
 
         string[] SavedParts()

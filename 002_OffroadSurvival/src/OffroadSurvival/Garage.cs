@@ -24,8 +24,7 @@ namespace OffroadSurvival
 
         public void Init()
         {
-            // When a car named "PlayerCar" already exists, it is not assigned, so CurrentCar stays
-            // null and RespawnCar would throw.
+            // A car named "PlayerCar" that already exists is taken as it is; otherwise one is made.
             GameObject carObj = GameObject.Find("PlayerCar");
             if(carObj == null)
             {
@@ -44,9 +43,8 @@ namespace OffroadSurvival
                     carObj.transform.position = spawnZone.position;
                     carObj.transform.rotation = spawnZone.rotation;
                 }
-
-                car = carObj.GetComponent<PlayerCarControl>();
             }            
+            car = carObj.GetComponent<PlayerCarControl>();
         }
 
         public void RespawnCar()

@@ -109,7 +109,7 @@ namespace Tests
             GetIn();
 
             Assert.Equal(starts, rcc.canControl);
-            if (starts) Assert.True(rcc.engineRunning);
+            Assert.Equal(starts, rcc.engineRunning);
             bool checkEngine = broken == CarModType.Engine;
             Assert.Equal(checkEngine, CarScreen("CheckEngine").gameObject.activeSelf);
             Assert.Equal(checkEngine, Remark() == "The car is broken.");
@@ -166,7 +166,8 @@ namespace Tests
         {
             // The low fuel remark waits 10 s from the start; the story reminder shows at 5 s.
             Load(8f);
-            Fuel.Current = 2f;
+            // The last burn leaves less than a thousandth in the tank, and that too is burnt.
+            Fuel.Current = 2.0005f;
             GetIn();
             Input.SetAxis("Vertical", 1f);
             EngineLoop.RunSeconds(2.5f);
@@ -175,6 +176,9 @@ namespace Tests
             Assert.Equal("The tank is almost empty.", Remark());
 
             Input.SetAxis("Vertical", 0f);
+            Commands.Run("click PlayerCarScreen.GetOutCarClick");
+            Interact("Get in");
+            Assert.False(rcc.engineRunning);
             Commands.Run("click PlayerCarScreen.GetOutCarClick");
             player.Inventory.Bag.AddDefaultItem("Consumed.GasCan", 1);
             EngineLoop.BeginTrigger(car.Carrier.GetComponent<Collider>(), player.GetComponent<Collider>());
@@ -189,6 +193,7 @@ namespace Tests
             Assert.True(refuel.activeSelf);
             Commands.Run("click GUICarAddPanel.RefuelButtonClick");
             Assert.Equal(30f, Fuel.Current, 3);
+            Assert.False(rcc.engineRunning);
             Assert.True(car.Carrier.IsEmpty());
             Assert.False(refuel.activeSelf);
             Assert.Equal("30/100", screen.transform.Find("CarPanel/FuelBar/Fuel").GetComponent<Text>().text);

@@ -226,7 +226,7 @@ namespace OffroadSurvival
 
 		private void Update()
 		{
-			if(rccCarControl.engineRunning && fuelParam != null && fuelParam.Current > 0.001f)
+			if(rccCarControl.engineRunning && fuelParam != null && fuelParam.Current > 1e-5f)
 			{
 				// Braking also burns fuel and wears mods, so both inputs count.
 				float gasInput = rccCarControl.gasInput + rccCarControl.brakeInput;
@@ -257,12 +257,12 @@ namespace OffroadSurvival
 			{
 				// Raised on every fuel change; the player handles the threshold for the remark.
 				LevelManager.Instance.CurrentPlayer.RaisePlayerEvent(RemarkEvents.LowFuel, newValue, -1);
-				if (newValue <= 1e-5f)
+				if (newValue <= 1e-5f && rccCarControl.engineRunning)
 				{
 					Debug.Log("Fuel lost!");
 					rccCarControl.KillOrStartEngine();
 				}
-				else if (!rccCarControl.engineRunning && newValue > 1.0f)
+				else if (!rccCarControl.engineRunning && newValue > 1.0f && rccCarControl.canControl && carModSystem.IsModsReady())
 				{
 					Debug.Log("Get fuel! Engine start..");
 					rccCarControl.KillOrStartEngine();

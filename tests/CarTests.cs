@@ -205,6 +205,24 @@ namespace Tests
             NoErrors();
         }
 
+        [Fact]
+        public void TheCarRollsOnWhenThePausedGameResumes()
+        {
+            Load();
+            GetIn();
+            Input.SetAxis("Vertical", 1f);
+            Play.RunUntil(() => rcc.speed >= 20f, 3f);
+            Input.SetAxis("Vertical", 0f);
+            Commands.Run("key Escape");
+            Vector3 at = car.transform.position;
+            float speed = rcc.speed;
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(at, car.transform.position);
+            Commands.Run("click PauseScreen.BackClick");
+            Assert.InRange(rcc.speed, speed - 1f, speed);
+            NoErrors();
+        }
+
         EnemyControl PatrolEnemy()
         {
             return GameObject.Find("EnemyPatrolZone").GetComponentInChildren<EnemyControl>();

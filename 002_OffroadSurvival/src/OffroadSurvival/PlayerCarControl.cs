@@ -403,10 +403,11 @@ namespace OffroadSurvival
 			}
 			else
 			{
+				// Kinematic mode is cleared first: a kinematic body ignores the velocities set.
+				rigidbody.isKinematic = false;
 				rigidbody.velocity = velocityBeforePause;
 				rigidbody.angularVelocity = angularVelocityBeforePause;
 			}
-			// Velocities are restored before kinematic mode is cleared.
 			rigidbody.isKinematic = isPaused;
 		}
 

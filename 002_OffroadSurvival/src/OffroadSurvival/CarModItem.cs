@@ -78,9 +78,10 @@ namespace OffroadSurvival
         	durability = Mathf.Max(durability - wearFactor, 0f);
         	// The callback and the price update fire only when wear actually changed the
         	// durability.
-        	if (Mathf.Abs(durability - oldValue) > 0.00001f && onChangeDurability != null)
+        	if (Mathf.Abs(durability - oldValue) > 0.00001f)
         	{
-        		onChangeDurability(this, durability);
+        		if (onChangeDurability != null)
+        			onChangeDurability(this, durability);
         		UpdateCostMultiplier();
         	}
         }

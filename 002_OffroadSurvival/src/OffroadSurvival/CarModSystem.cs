@@ -129,6 +129,7 @@ namespace OffroadSurvival
             if(currentMod != null)
             {
                 takeOffForSocket( currentMod, ref sockets[ socketIndex ] );
+                currentMod.ClearChangeDurabilityEvent();
                 
                 // Without a bag, the old item is simply removed from the virtual container instead
                 // of being returned.
@@ -136,6 +137,7 @@ namespace OffroadSurvival
                     bag.ReplaceItemFromContainer( currentMod, virtualItemContainer, 1 );
                 else
                     virtualItemContainer.RemoveCustomItem(currentMod, 1);
+                listeners.ForEach(( listener ) => listener.OnTakeOff( currentMod ));
             }
 
             // Without a bag, the item is assumed to be in the virtual container already, as it is

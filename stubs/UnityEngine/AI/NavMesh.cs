@@ -1,5 +1,7 @@
 // Stand-in for Unity: NavMesh and NavMeshAgent. There is no navigation mesh: every point is on it, and
-// an agent walks in a straight line to its destination at its speed, one step per frame.
+// an agent walks in a straight line to its destination at its speed, one step per frame. A path asked
+// for is found in the navigation update of the next frame (after the scripts' Update); till then it is
+// pending and the agent keeps its old path.
 namespace UnityEngine.AI
 {
     public struct NavMeshHit
@@ -22,12 +24,14 @@ namespace UnityEngine.AI
     {
         [SerializeField] float m_Speed = 3.5f;
         bool moveTransform = true;
-        Vector3 simulated, destination;
+        Vector3 simulated, destination, requested;
+        int requestedFrame;
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public bool updateRotation { get; set; } = true;
         public Vector3 velocity { get; set; }
         public bool hasPath { get; private set; }
+        public bool pathPending { get; private set; }
         public Vector3 pathEndPosition { get { return hasPath ? destination : nextPosition; } }
 
         /// <summary>While false the agent moves only its own position; turning it back on puts the transform there.</summary>
@@ -50,14 +54,16 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
-            hasPath = true;
+            requested = target;
+            requestedFrame = EngineLoop.frameCount;
+            pathPending = true;
             return true;
         }
 
         public void ResetPath()
         {
             hasPath = false;
+            pathPending = false;
             velocity = Vector3.zero;
         }
 
@@ -78,8 +84,16 @@ namespace UnityEngine.AI
             Vector3 step = to - from;
             step.y = 0f;
             if (updateRotation && step.sqrMagnitude > 0f) transform.rotation = Quaternion.LookRotation(step);
-            if (to == destination) ResetPath();
+            if (to == destination) { hasPath = false; velocity = Vector3.zero; }
             else velocity = (to - from) / Time.deltaTime;
+        }
+
+        void LateUpdate()
+        {
+            if (!pathPending || requestedFrame == EngineLoop.frameCount) return;
+            pathPending = false;
+            destination = requested;
+            hasPath = true;
         }
     }
 }

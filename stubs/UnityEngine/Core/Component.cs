@@ -58,6 +58,12 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
 
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var routine = (IEnumerator)EngineLoop.FindMethod(GetType(), methodName, 1).Invoke(this, new[] { value });
+            return EngineLoop.StartCoroutine(this, routine, methodName);
+        }
+
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.stopped = true;

@@ -87,6 +87,32 @@ namespace Tests
         }
 
         [Fact]
+        public void RamThatMissesGivesTheEnemyBackToItsAgent()
+        {
+            Level level = Enter();
+            EnemyControl enemy = ZoneEnemy();
+            EngineLoop.BeginTrigger(LevelScene.Car.GetComponent<Collider>(), level.Player.GetComponent<CapsuleCollider>());
+            EngineLoop.Frame();
+            CarTests.Interact("Get in");
+            Input.SetAxis("Vertical", 1f);
+            Play.RunUntil(() => LevelScene.Car.GetComponent<RCC_CarControllerV3>().speed >= 20f, 3f);
+            Input.SetAxis("Vertical", 0f);
+            // The Ram trigger meets the enemy, but no collision follows.
+            Collider ram = LevelScene.Car.transform.Find("Ram").GetComponent<Collider>(), body = enemy.GetComponent<Collider>();
+            EngineLoop.BeginTrigger(ram, body);
+            EngineLoop.Frame();
+            EngineLoop.EndTrigger(ram, body);
+            Rigidbody rigidbody = enemy.GetComponent<Rigidbody>();
+            Assert.False(rigidbody.isKinematic);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(rigidbody.isKinematic);
+            Vector3 at = enemy.transform.position;
+            EngineLoop.RunSeconds(0.5f);
+            Assert.NotEqual(at, enemy.transform.position);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
         public void PatrolZonePausesItsEnemyPast50mAndHidesItPast80m()
         {
             // The zone's slots all filled by its placed enemy.

@@ -231,12 +231,13 @@ namespace OffroadSurvival {
         }
 
         /// <summary>
-        /// Hands the body to physics ahead of an expected ram. If no HardBlow follows, the agent
-        /// stays under physics until the stun ends or the enemy dies.
+        /// Hands the body to physics ahead of an expected ram. If no HardBlow stuns the enemy
+        /// within half a second, the agent takes the body back.
         /// </summary>
         public void PrepareHardBlow() {
             if (!isDead && !immortal) {
                 moveControl.SetPhysicControlState(true);
+                StartCoroutine(DisableMissedHardBlow());
             }
         }
 

@@ -30,14 +30,7 @@ namespace Tests
             else
             {
                 // It walks to one of the zone's three points, stays a while, then on to a neighbouring one.
-                Transform zone = GameObject.Find("EnemyPatrolZone").transform;
-                var reached = new List<int>();
-                for (int f = 0; f < 2500 && reached.Count < 2; f++)
-                {
-                    EngineLoop.Frame();
-                    int near = Enumerable.Range(0, 3).FirstOrDefault(i => Vector3.Distance(zone.Find("P" + i).position, enemy.transform.position) < 1.05f, -1);
-                    if (near >= 0 && (reached.Count == 0 || reached[reached.Count - 1] != near)) reached.Add(near);
-                }
+                List<int> reached = Round(enemy, 2);
                 Assert.Equal(2, reached.Count);
                 Assert.Equal(1, Math.Abs(reached[0] - reached[1]));
             }
@@ -83,6 +76,36 @@ namespace Tests
             Assert.False(level.BattleManager.IsBattleNow);
             Assert.Contains("Music: backMusic", log);
             Assert.False(bar.activeSelf);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>The zone's points that the enemy reaches in turn, up to the given count, within 50 s.</summary>
+        static List<int> Round(EnemyControl enemy, int count)
+        {
+            var reached = new List<int>();
+            for (int f = 0; f < 2500 && reached.Count < count; f++)
+            {
+                EngineLoop.Frame();
+                int near = Enumerable.Range(0, 3).FirstOrDefault(i => Vector3.Distance(Zone.transform.Find("P" + i).position, enemy.transform.position) < 1.05f, -1);
+                if (near >= 0 && (reached.Count == 0 || reached[reached.Count - 1] != near)) reached.Add(near);
+            }
+            return reached;
+        }
+
+        [Fact]
+        public void EnemyThatLosesWhatItChasedFromAPointGoesOnWithItsRound()
+        {
+            Level level = Enter();
+            EnemyControl enemy = ZoneEnemy();
+            Assert.Single(Round(enemy, 1));
+            EngineLoop.RunFrames(5);
+            See(enemy);
+            EngineLoop.RunSeconds(1);
+            EngineLoop.EndTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), level.Player.GetComponent<CapsuleCollider>());
+            EngineLoop.RunFrames(3);
+            Assert.Equal(EnemyStateType.Patrol, State(enemy));
+            // Its new path is still pending while the chase's is followed; it waits for the new end point.
+            Assert.Equal(2, Round(enemy, 2).Count);
             Assert.Empty(EngineLoop.Errors);
         }
 

@@ -73,9 +73,9 @@ namespace OffroadSurvival
         // Update is called once per frame
         public void Update() {
             animControl.SetMoveSpeed(navAgent.velocity.magnitude, false);
-            // The path is calculated asynchronously, so the end point is read only once hasPath
-            // turns true.
-            if (waitCalculatePath &&  navAgent.hasPath) {
+            // The path is calculated asynchronously, so the end point is read only once it is no
+            // longer pending; till then hasPath and the end point may still be the old path's.
+            if (waitCalculatePath && !navAgent.pathPending && navAgent.hasPath) {
                 waitCalculatePath = false;
                 targetPos = navAgent.pathEndPosition;
             }

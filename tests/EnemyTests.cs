@@ -136,6 +136,15 @@ namespace Tests
         }
 
         [Fact]
+        public void PatrolZoneWithAHighSpawnChanceRuns()
+        {
+            Boot.Set(Resources.Load<GameObject>("Prefabs/EnemyPatrolZone").GetComponent<EnemyPatrolZone>(), "spawnEnemyChance", 0.99f);
+            Enter();
+            Assert.True(ZoneEnemy().gameObject.activeSelf);
+            Assert.Equal(EnemyStateType.Patrol, State(ZoneEnemy()));
+        }
+
+        [Fact]
         public void PatrolZonePausesItsEnemyPast50mAndHidesItPast80m()
         {
             // The zone's slots all filled by its placed enemy.

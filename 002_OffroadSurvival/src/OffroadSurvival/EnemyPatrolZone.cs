@@ -131,10 +131,9 @@ namespace OffroadSurvival
 
         private void Start()
         {
-            // The zone is skipped when the roll is below spawnEnemyChance, so a higher value means
-            // the zone runs less often. When skipped it gets no death hooks, respawns or
-            // visibility updates, and its enemies stay inactive.
-            if (Random.value < spawnEnemyChance)
+            // The zone runs with the chance spawnEnemyChance. When skipped it gets no death hooks,
+            // respawns or visibility updates, and its enemies stay inactive.
+            if (Random.value > spawnEnemyChance)
                 return;
 
             foreach (EnemyControl enemyControl in currentEnemies)

@@ -327,11 +327,13 @@ namespace OffroadSurvival {
         }
 
         /// <summary>
-        /// Called when the animator leaves the state carrying EnemyEnablePatrolState. It sets
-        /// Patrol directly without deactivating the current state, then reports Patrol to Patrol so
-        /// listeners hide the bar and leave battle.
+        /// Called when the animator leaves the state carrying EnemyEnablePatrolState. Unless the
+        /// enemy is dead, it sets Patrol directly without deactivating the current state, then
+        /// reports Patrol to Patrol so listeners hide the bar and leave battle.
         /// </summary>
         public void EnablePatrol() {
+            if (isDead)
+                return;
             currentState = FoundState(EnemyStateType.Patrol);
             currentState.ActivateState();
             if (onChangeState != null)

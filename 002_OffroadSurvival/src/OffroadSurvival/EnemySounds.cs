@@ -125,6 +125,8 @@ namespace OffroadSurvival
 
         public void StopEnemySounds()
         {
+            CancelInvoke(nameof(NextIdleSound));
+            SetAggroState(false);
             StopCurrentIdle();
         }
     }

@@ -118,6 +118,91 @@ namespace Tests
         }
 
         [Fact]
+        public void GiverNpcWithdrawsItsNextOfferWhileItChasesAndMakesItBackOnPatrol()
+        {
+            Play();
+            MissionGiver npc = GiverNpc("sideMission3", "sideMission2");
+            MissionGiverZone zone = npc.transform.Find("MissionGiver/GiverZone").GetComponent<MissionGiverZone>();
+            Interact(zone);
+            Do("click QuestGiverScreen.ActivateMission");
+            Assert.Equal(MissionState.Actived, State("sideMission3"));
+            EngineLoop.EndTrigger(zone.GetComponent<Collider>(), Body);
+
+            // It sees the player within the minute after which it would offer its next mission.
+            Collider sight = npc.transform.Find("SightZone").GetComponent<Collider>();
+            EngineLoop.BeginTrigger(sight, Body);
+            EngineLoop.RunSeconds(61);
+            Assert.True(npc.GetComponent<EnemyChase>().enabled);
+            Assert.False(zone.gameObject.activeSelf);
+            EngineLoop.EndTrigger(sight, Body);
+            EngineLoop.RunFrames(3);
+            Assert.True(npc.GetComponent<EnemyPatrol>().enabled);
+            Assert.Equal("sideMission2", zone.CurrentMissionInfo.tag);
+            Assert.True(zone.gameObject.activeSelf);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void GiverNpcRammedOffersAgainOnceItPatrols()
+        {
+            Play();
+            MissionGiver npc = GiverNpc("sideMission3");
+            MissionGiverZone zone = npc.transform.Find("MissionGiver/GiverZone").GetComponent<MissionGiverZone>();
+            Interact(LevelScene.Car);
+            Input.SetAxis("Vertical", 1f);
+            for (int f = 0; f < 150 && LevelScene.Car.GetComponent<RCC_CarControllerV3>().speed < 20f; f++) EngineLoop.Frame();
+            Input.SetAxis("Vertical", 0f);
+            EngineLoop.BeginTrigger(LevelScene.Car.transform.Find("Ram").GetComponent<Collider>(), npc.GetComponent<Collider>());
+            EngineLoop.Frame();
+            EngineLoop.Call(LevelScene.Car, "OnCollisionEnter", new Collision(npc.gameObject));
+            Assert.False(npc.GetComponent<EnemyMoveControl>().enabled);
+            EngineLoop.RunSeconds(3);
+            Assert.True(npc.GetComponent<EnemyMoveControl>().enabled);
+            Assert.True(zone.gameObject.activeSelf);
+            Assert.Equal("sideMission3", zone.CurrentMissionInfo.tag);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void MissionCheatTurnedOffFreesTheOfferTheCheatGiverStillHeld()
+        {
+            Debug.isDebugBuild = true;
+            Play();
+            Do("click PlayerScreen.CheatPanelOpen");
+            Do("click CheatScreen.ShowMissionCheatPanel");
+            Do("press MissionCheatToggle");
+            GUICheatMission element = LevelScene.Screen<CheatScreen>().GetComponentsInChildren<GUICheatMission>().Single(e => e.MissionInfo.tag == "sideMission3");
+            element.Toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            EngineLoop.Frame();
+            // Turning the cheat off gives every giver a mission again, the cheat giver too, which then lets its own go.
+            Do("press MissionCheatToggle");
+            EngineLoop.Frame();
+            Assert.True(MissionManager.Instance.AssignMission("sideMission3"));
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>An enemy beside the player made a mission giver with the given missions, as a level composes a giver NPC.</summary>
+        static MissionGiver GiverNpc(params string[] missions)
+        {
+            var holder = new GameObject("Npc");
+            holder.SetActive(false);
+            GameObject npc = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Enemy"), holder.transform);
+            npc.transform.position = LevelScene.Player.transform.position + new Vector3(0, 0, 3);
+            Transform parts = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/MissionGiver"), npc.transform).transform;
+            parts.name = "MissionGiver";
+            parts.GetComponent<MissionGiver>().enabled = false;
+            MissionGiver giver = npc.AddComponent<MissionGiver>();
+            foreach (var (field, value) in new (string, object)[] { ("interactionZone", parts.Find("GiverZone").GetComponent<MissionGiverZone>()),
+                ("acceptZone", parts.Find("AcceptZone").GetComponent<MissionAcceptZone>()), ("npcLabelPrefab", Resources.Load<GameObject>("Prefabs/NpcLabel")),
+                ("npcLabelTransform", parts.Find("Label")), ("giveMissionIntervalMin", 1f) })
+                Boot.Set(giver, field, value);
+            giver.CurMissions = missions.Select(m => Resources.Load<MissionInfo>("Configs/Missions/" + m)).ToArray();
+            holder.SetActive(true);
+            EngineLoop.RunFrames(2);
+            return giver;
+        }
+
+        [Fact]
         public void ReachCountsTheCarOnlyWithThePlayerInIt()
         {
             Play();

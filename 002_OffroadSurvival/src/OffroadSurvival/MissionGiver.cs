@@ -49,7 +49,8 @@ namespace OffroadSurvival
 
         public void AssignMission()
         {
-            curMissionInfo = null;
+            // An earlier reservation is released first, with its label.
+            ReleaseMission();
 
             // With no configured missions a random one is taken. Otherwise the first configured
             // tag MissionManager accepts wins, and if none is free no zone or label is shown.
@@ -89,8 +90,12 @@ namespace OffroadSurvival
             }
         }
 
+        /// <summary>
+        /// Also drops a scheduled offer, so none comes while the NPC is away from Patrol or dead.
+        /// </summary>
         public void ReleaseMission()
         {
+            CancelInvoke();
             if (curMissionInfo == null)
                 return;
 
@@ -129,10 +134,10 @@ namespace OffroadSurvival
         private void OnChangeEnemyState(EnemyStateType oldState, EnemyStateType newState)
         {
             // Leaving Patrol withdraws the offer and returning to it re-offers, so missions only
-            // appear while the NPC is calm.
+            // appear while the NPC is calm. Patrol to Patrol (the end of a stun) does both.
             if (oldState == EnemyStateType.Patrol)
                 ReleaseMission();
-            else if(newState == EnemyStateType.Patrol)
+            if(newState == EnemyStateType.Patrol)
                 AssignMission();
         }
 

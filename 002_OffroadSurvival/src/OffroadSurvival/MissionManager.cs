@@ -287,7 +287,8 @@ namespace OffroadSurvival
                 // Если миссия либо не пройдена, либо не начата, активируем ее
                 if (missionData == null || missionData.state != MissionState.Finished)
                 {
-                    StartCoroutine(NotifyStoryMission(i));
+                    StopCoroutine("NotifyStoryMission");
+                    StartCoroutine("NotifyStoryMission", i);
                     ActivateMission(missionTag);
                     // The mission screen opens only for the very first story mission.
                     if (i==0)

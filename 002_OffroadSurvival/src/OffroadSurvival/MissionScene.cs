@@ -46,9 +46,8 @@ namespace OffroadSurvival
         {
             if (helper != null)
             {
-                // Always passes 0; helpers that restore saved enemies get no saved progress from
-                // here.
-                helper.Activate(0f, UpdateProgress);
+                // Passes the saved progress, so helpers restore what was already done.
+                helper.Activate(progress, UpdateProgress);
             }
         }
 

@@ -172,7 +172,7 @@ namespace OffroadSurvival
                 if (!Singleton<GameManager>.Instance.IsDebug)
                 {
                     Dictionary<string, object> eventData = new Dictionary<string, object>();
-                    eventData.Add("giverName", gameObject.name);
+                    eventData.Add("giverName", interactionZone.gameObject.name);
                     Analytics.CustomEvent("TakeQuest", eventData);
                 }
                 interactionZone.ActivateInteract();

@@ -81,6 +81,12 @@ public static class LeanTween
         if (LeanTweenRunner.runner != null) LeanTweenRunner.runner.tweens.RemoveAll(d => d.id == uniqueId);
     }
 
+    /// <summary>Every tween on the object or on one of its components, as LeanTween keeps each tween by its object.</summary>
+    public static void cancel(GameObject gameObject)
+    {
+        if (LeanTweenRunner.runner != null) LeanTweenRunner.runner.tweens.RemoveAll(d => d.target == gameObject || (d.target is Component c && c.gameObject == gameObject));
+    }
+
     static LTDescr Add(UnityEngine.Object target, Vector3 from, Vector3 to, float time, Action<Vector3> apply)
     {
         if (LeanTweenRunner.runner == null)

@@ -49,5 +49,29 @@ namespace Tests
             Assert.False(gui.IsGamePaused);
             Assert.Equal(new[] { "paused", "resumed" }, listener.Notices);
         }
+
+        [Fact]
+        public void HidingPausingScreensByTypeOrUnderAScreenShownWithHideAllGivesBackTheirPauseOnce()
+        {
+            LoadingScreen lower = Screen("Lower"), upper = Screen("Upper");
+            GUIController gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { lower, upper }));
+            EngineLoop.Frame();
+            var listener = new PauseListener();
+            gui.AddGlobalListener(listener);
+
+            gui.PushScreen(lower, true);
+            gui.PushScreen(upper, true);
+            gui.HideScreen<LoadingScreen>();
+            gui.HideScreen<LoadingScreen>();
+            Assert.True(gui.IsGamePaused);
+            gui.ShowLastScreen();
+            Assert.Equal(new[] { "paused", "resumed" }, listener.Notices);
+
+            gui.PushScreen(lower, true);
+            gui.ShowScreen(new GameObject("Hud").AddComponent<GUIScreen>(), true);
+            Assert.False(lower.IsShowed);
+            Assert.False(gui.IsGamePaused);
+            Assert.Equal(new[] { "paused", "resumed", "paused", "resumed" }, listener.Notices);
+        }
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 namespace OffroadSurvival {
 
@@ -101,8 +102,8 @@ namespace OffroadSurvival {
 		}
 
 		/// <summary>
-		/// With hideAll every screen of another type is hidden and the stack is emptied, but the
-		/// pause count is left as it was.
+		/// With hideAll every screen of another type is hidden and the stack is emptied, and a paused
+		/// game resumes before the screen is shown.
 		/// </summary>
 		public void ShowScreen(GUIScreen screen, bool hideAll = false) {
 			if (hideAll) {
@@ -112,6 +113,10 @@ namespace OffroadSurvival {
 					}
 				}
 				screenStack.Clear();
+				if (pauseStack > 0) {
+					pauseStack = 1;
+					DecrementPauseStack();
+				}
 			}
 			screen.Show();
 			if (screen.IsPausedGame) {
@@ -193,10 +198,12 @@ namespace OffroadSurvival {
 		public void HideScreen<T>() where T : GUIScreen {
 			GUIScreen screen = FoundScreen<T>();
 			if (screen != null) {
+				// A pushed screen leaves the stack too; only a screen that was shown or stacked
+				// gives back its pause.
+				bool wasOpen = screen.IsShowed || screenStack.Contains(screen);
+				screenStack = new Stack<GUIScreen>(screenStack.Where(s => s != screen).Reverse());
 				screen.Hide();
-				// Hiding by type leaves the screen on the stack if it was pushed, so the stack can
-				// still hold a hidden screen.
-				if (screen.IsPausedGame) {
+				if (screen.IsPausedGame && wasOpen) {
 					DecrementPauseStack();
 				}
 			} else {

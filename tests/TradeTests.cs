@@ -151,6 +151,35 @@ namespace Tests
             Commands.Run("click TradeScreen.AdsByFoodClick");
             Assert.Equal(20, Count(bag, Tuna));
             Assert.Equal(20, Shown("PlayerItems", Tuna).CountItems);
+
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void PricesAHairOffAWholeCanCountAsThatWholeCan()
+        {
+            // An axe at 75% with a 2.4 markup costs 27 cans (27.000002 in floats); an ushanka at 2% 0.2 (0.19999999).
+            OpenTrade(() =>
+            {
+                LevelScene.Find<Trader>("Trader").costCoefficient = 2.4f;
+                goods.ClearContainer();
+                foreach (var (c, item, durability) in new[] { (goods, Axe, 75f), (bag, "Equipment.Soviet", 2f) })
+                {
+                    for (int i = 0; i < 10; i++) c.AddDefaultItem(item, 1);
+                    foreach (var s in c.GetSockets().Where(s => s.CurrentItem != null)) s.CurrentItem.GetComponent<EquipmentItem>().Durability = durability;
+                }
+            });
+
+            Shown("TraderItems", Axe).ItemIcon.OnPointerClick(new PointerEventData(null));
+            EngineLoop.RunFrames(2);
+            Assert.Equal("27", screen.transform.Find("Tooltip/CostPanel/Cost").GetComponent<Text>().text);
+            Drop(Shown("TraderItems", Axe), "PlayerItems");
+            Assert.Equal(Tuna + " x27", Offer("PlayerGives"));
+
+            Drop(Shown("PlayerItems", "Equipment.Soviet"), "TraderItems");
+            Assert.Equal("Equipment.Soviet x5", Offer("PlayerGives"));
+            Assert.Equal(Tuna + " x1", Offer("TraderGives"));
+            Assert.True(OkEnabled);
             Assert.Empty(EngineLoop.Errors);
         }
 

@@ -68,16 +68,16 @@ namespace OffroadSurvival {
 
 			ClearItems();
 			float fracCostValue = sellItem.ItemCost * count * sellItem.CostMultiplier;
-			// A price below one can would round up and be overpaid, so the count is raised to the
-			// smallest multiple that gives a near whole price. For example 0.25 per batch gives
-			// count 4 and cost 1.
+			// A price below one can would round up and be overpaid, so the count is multiplied by
+			// the smallest factor that gives a near whole price. For example 0.25 per batch gives
+			// 4 times the count and cost 1. A price a float error above a whole one counts as whole.
 			if (fracCostValue < 0.99f)
 			{
                 int nearCount = GetNearCount(fracCostValue);
-                count = nearCount;
-                cost = Mathf.CeilToInt(fracCostValue * nearCount);
+                count *= nearCount;
+                cost = Mathf.CeilToInt(fracCostValue * nearCount - 0.00001f);
 			} else {
-			    this.cost = Mathf.CeilToInt(sellItem.ItemCost * count * sellItem.CostMultiplier);
+			    this.cost = Mathf.CeilToInt(sellItem.ItemCost * count * sellItem.CostMultiplier - 0.00001f);
 			}
 
 			GameObject sellObj = Instantiate<GameObject>(tradeObjectPrefab);
@@ -112,12 +112,12 @@ namespace OffroadSurvival {
 			if (fracCostValue < 0.99f)
 			{
                 int nearCount = GetNearCount(fracCostValue);
-                count = nearCount;
-                cost = Mathf.CeilToInt(fracCostValue * nearCount);
+                count *= nearCount;
+                cost = Mathf.CeilToInt(fracCostValue * nearCount - 0.00001f);
 			}
 			else
 			{
-				this.cost = Mathf.CeilToInt(buyItem.ItemCost * count * buyItem.CostMultiplier * buyCoefficient);
+				this.cost = Mathf.CeilToInt(buyItem.ItemCost * count * buyItem.CostMultiplier * buyCoefficient - 0.00001f);
 			}
 
 			GameObject buyObj = Instantiate<GameObject>(tradeObjectPrefab);
@@ -149,7 +149,7 @@ namespace OffroadSurvival {
         private int GetNearCount(float fracCost) {
             for (int c = 1; c < 100; c++) {
 				double dbValue = fracCost * c;
-                double delta = dbValue - Math.Truncate(dbValue);
+                double delta = dbValue - Math.Round(dbValue);
                 if (Math.Abs(delta) < 0.00001) {
                     return c;
                 }

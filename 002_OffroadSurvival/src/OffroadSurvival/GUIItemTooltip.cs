@@ -92,13 +92,13 @@ namespace OffroadSurvival
                 // The buy coefficient applies only when the tooltip is on the left side.
                 float multiplier = isOnLeft ? BuyCoefficient : 1;
                 float finalCost = currentItem.ItemCost * currentItem.CostMultiplier * multiplier;
-                // Whole prices show without decimals. For example, 10 * 1.5 = 15 shows "15", and
-                // 10 * 1.25 shows "12.50".
-                double rest = finalCost - Math.Truncate(finalCost);
+                // Whole prices, within float error on either side, show without decimals. For
+                // example, 10 * 1.5 = 15 shows "15", and 10 * 1.25 shows "12.50".
+                double rest = finalCost - Math.Round(finalCost);
                 
                 if (Math.Abs(rest) < 0.00001)
                 {
-                    cannedCost.text = Mathf.CeilToInt(finalCost).ToString();
+                    cannedCost.text = Mathf.CeilToInt(finalCost - 0.00001f).ToString();
                 }
                 else
                 {

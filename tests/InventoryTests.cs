@@ -103,6 +103,23 @@ namespace Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        [Fact]
+        public void TheTooltipShownAgainWhileItFadesOutStaysShown()
+        {
+            Load(DataPath, new[] { Stack("Equipment.Axe"), Stack("Consumed.CannedTuna", 3) });
+            Open();
+            Click(Shown(Bag, "Equipment.Axe"));
+            Commands.Run("wait 0.5");
+
+            Part<GUIItemTooltip>(Screen, "Tooltip").OnPointerDown(new PointerEventData(null));
+            Commands.Run("wait 0.1");
+            Click(Shown(Bag, "Consumed.CannedTuna"));
+            Commands.Run("wait 0.5");
+            Assert.True(Active("Tooltip"));
+            Assert.Equal(1f, Part<Image>(Screen, "Tooltip").color.a);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
         [Theory]
         [InlineData(100f, "10-20")]
         [InlineData(0f, "5-10")]

@@ -132,6 +132,8 @@ namespace OffroadSurvival
             isOnLeft = showLeft;
             // Offsets the tooltip by two-thirds of its width to the side chosen.
             newPos.x += (trans.rect.width * trans.lossyScale.x / 1.5f) * (showLeft ? -1 : 1);
+            // A hide still fading out would deactivate the tooltip when it ends, so it is stopped.
+            LeanTween.cancel(this.gameObject);
             if (!this.gameObject.activeSelf)
             {
                 this.gameObject.SetActive(true);
@@ -147,6 +149,7 @@ namespace OffroadSurvival
                 // The target is divided by the socket's scale, not the tooltip's, so the move is
                 // correct only when both share the same lossy scale.
                 LeanTween.move(trans, Vector3.Scale(newPos, scaleInverted), 0.1f);
+                LeanTween.alpha(trans, 1, 0.2f);
                 UpdateInfo(currentItem);
             }
             this.onTooltipClick = onTooltipClick;

@@ -152,6 +152,12 @@ namespace Tests
             Assert.Equal(20, Count(bag, Tuna));
             Assert.Equal(20, Shown("PlayerItems", Tuna).CountItems);
 
+            // No ad is loaded: that press pays nothing, and the next watched ad pays once.
+            typeof(Heyzap.HZIncentivizedAd).GetField("fetched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            Commands.Run("click TradeScreen.AdsByFoodClick");
+            Assert.Equal(20, Count(bag, Tuna));
+            Commands.Run("click TradeScreen.AdsByFoodClick");
+            Assert.Equal(30, Count(bag, Tuna));
             Assert.Empty(EngineLoop.Errors);
         }
 

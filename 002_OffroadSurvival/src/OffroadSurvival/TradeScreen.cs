@@ -265,8 +265,9 @@ namespace OffroadSurvival
 
         public void AdsByFoodClick()
         {
-            // Subscribes just before the ad is shown; AddFoodByAds unsubscribes itself, so each
-            // completed ad pays out once.
+            // Subscribes once just before the ad is shown, also after an ad that was not watched;
+            // AddFoodByAds unsubscribes itself, so each completed ad pays out once.
+            MIBEVO_Show.IncentivizedComplited -= AddFoodByAds;
             MIBEVO_Show.IncentivizedComplited += AddFoodByAds;
             MIBEVO_Show.Instance.ShowIncentivized();
         }

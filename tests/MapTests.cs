@@ -89,6 +89,7 @@ namespace Tests
         public void LocalMapShowsPlayerBaseCarAndQuestZoneAndTeleportsToBase()
         {
             LoadLevel();
+            GUIController.Instance.transform.localScale = new Vector3(0.5f, 0.5f, 1f); // the canvas's scale factor
             Vector3 carHome = LevelScene.Car.transform.position;
             LevelScene.Car.transform.position = new Vector3(60, 0, 60);
             Commands.Run("click PlayerScreen.OpenMap");
@@ -102,6 +103,7 @@ namespace Tests
             Transform zone = Assert.Single(QuestZones(map));
             AssertAt(OnMap(30, -20, 600), zone);
             Assert.Equal(2 * 8 / 200f * 600, ((RectTransform)zone).sizeDelta.x, 2);
+            Assert.Equal(Vector3.one, zone.localScale);
 
             Commands.Run("click LocalMapScreen.TeleportToBase");
             Assert.Equal(LevelScene.Level.MainBaseSpawn.transform.position, player.position);

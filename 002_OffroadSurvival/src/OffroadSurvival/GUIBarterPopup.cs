@@ -81,7 +81,7 @@ namespace OffroadSurvival {
 			}
 
 			GameObject sellObj = Instantiate<GameObject>(tradeObjectPrefab);
-			sellObj.transform.SetParent(playerContainer);
+			sellObj.transform.SetParent(playerContainer, false);
 			GUIInventorySocket newSellItem = sellObj.GetComponent<GUIInventorySocket>();
 			newSellItem.Init(-1, sellItem.Icon, count, sellItem, null, null);
 			playerItems.Add(newSellItem);
@@ -89,7 +89,7 @@ namespace OffroadSurvival {
 			if (cost > 0)
 			{
 				GameObject buyObj = Instantiate<GameObject>(tradeObjectPrefab);
-				buyObj.transform.SetParent(traderContainer);
+				buyObj.transform.SetParent(traderContainer, false);
 				GUIInventorySocket newBuyItem = buyObj.GetComponent<GUIInventorySocket>();
 				newBuyItem.Init(-1, cannedTuneItem.Icon, cost, cannedTuneItem, null, null);
 				traderItems.Add(newBuyItem);
@@ -121,7 +121,7 @@ namespace OffroadSurvival {
 			}
 
 			GameObject buyObj = Instantiate<GameObject>(tradeObjectPrefab);
-			buyObj.transform.SetParent(traderContainer);
+			buyObj.transform.SetParent(traderContainer, false);
 			GUIInventorySocket newBuyItem = buyObj.GetComponent<GUIInventorySocket>();
 			newBuyItem.Init(-1, buyItem.Icon, count, buyItem, null, null);
 			traderItems.Add(newBuyItem);
@@ -129,7 +129,7 @@ namespace OffroadSurvival {
 			if (cost > 0)
 			{
 				GameObject sellObj = Instantiate<GameObject>(tradeObjectPrefab);
-				sellObj.transform.SetParent(playerContainer);
+				sellObj.transform.SetParent(playerContainer, false);
 				GUIInventorySocket newSellItem = sellObj.GetComponent<GUIInventorySocket>();
 				newSellItem.Init(-1, cannedTuneItem.Icon, cost, cannedTuneItem, null, null);
 				traderItems.Add(newSellItem);

@@ -79,7 +79,7 @@ namespace OffroadSurvival
                 if (mission.GetMissionZone(out pos, out radius))
                 {
                     var qs = Instantiate(questZonePrefab);
-                    qs.transform.SetParent(mapImage.gameObject.transform);
+                    qs.transform.SetParent(mapImage.gameObject.transform, false);
                     var qsPos = ConvertPosToMap(pos);
                     // The radius is mapped by moving a point along world x by the radius. The
                     // distance between the two mapped points is the radius in map units, so the

@@ -49,8 +49,14 @@ namespace OffroadSurvival
                 InstantUpdateInfo();
         }
 
+        /// <summary>
+        /// Null until an item was given, since Start may run before any UpdateInfo.
+        /// </summary>
         void InstantUpdateInfo()
         {
+            if (currentInfo == null)
+                return;
+
             title.text = LocalizationService.Instance.GetTextByKey(currentInfo.productTitle);
             productImage.sprite = currentInfo.productIcon;
             price.text = ShopManager.Instance.GetPurchasePrice(currentInfo.productId);

@@ -48,9 +48,10 @@ namespace OffroadSurvival {
             if (powerText != null) {
                 if (currentItem != null) {
                     var changedPowerParam = currentItem.ChangedParams;
+                    powerText.text = "-";
                     foreach (var p in changedPowerParam) {
                         // If several Power entries exist the last one is shown; with none the text
-                        // keeps its old value.
+                        // shows "-".
                         if (p.paramType == ParameterType.Power) {
                             powerText.text = p.paramValue.ToString("0");
                         }

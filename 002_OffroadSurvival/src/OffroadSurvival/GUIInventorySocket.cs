@@ -154,11 +154,14 @@ namespace OffroadSurvival
             {
                 CarModItem tempItem = currentItem as CarModItem;
                 textDurability.text = tempItem.Durability.ToString("0");
-                // Car mods only ever set red here; the color from an earlier item is kept
-                // otherwise.
+                // Durability below 0.0001 shows red, as for equipment; otherwise green.
                 if(tempItem.Durability < 0.0001f)
                 {
                     textDurability.color = Color.red;
+                }
+                else
+                {
+                    textDurability.color = Color.green;
                 }
                 string paramValue = string.Empty;
                 foreach (var item in tempItem.ChangedParams)

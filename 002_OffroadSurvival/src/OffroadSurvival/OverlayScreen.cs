@@ -226,6 +226,8 @@ namespace OffroadSurvival
         {
             if (newTemp < weatherBuff.minHeatTemp)
             {
+                // A fade-out still running would deactivate the snow when it ends, so it is stopped.
+                LeanTween.cancel(snowImage.gameObject);
                 snowImage.gameObject.SetActive(true);
                 LeanTween.alpha(snowImage, 1f, 1f);
             }

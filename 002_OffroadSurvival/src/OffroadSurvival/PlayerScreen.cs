@@ -56,7 +56,10 @@ namespace OffroadSurvival
 			// Passes the attack button's bool state through to the listener unchanged.
 			buttonAttack.OnDown += delegate(bool b)
 			{
-				playerListener.ChangeAttackButton(b);
+				if (playerListener != null)
+				{
+					playerListener.ChangeAttackButton(b);
+				}
 			};
 			cheatButton.gameObject.SetActive(Singleton<GameManager>.Instance.IsDebug);
 		}
@@ -231,7 +234,10 @@ namespace OffroadSurvival
 
 		public void OnSleepClick()
 		{
-			playerListener.Sleep();
+			if (playerListener != null)
+			{
+				playerListener.Sleep();
+			}
 		}
 
 		public void OnShopClick()

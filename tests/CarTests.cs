@@ -285,8 +285,9 @@ namespace Tests
             Assert.Equal(100f - (20f + 40f * (speed - 10f) / 30f), health.Current, 3);
             Assert.False(enemy.GetComponent<Rigidbody>().isKinematic);
             Assert.False(enemy.GetComponent<EnemyMoveControl>().enabled);
+            EngineLoop.RunSeconds(0.5f);
             Assert.False(enemy.GetComponent<EnemyPatrol>().enabled);
-            EngineLoop.RunSeconds(2.5f);
+            EngineLoop.RunSeconds(2f);
             Assert.True(enemy.GetComponent<EnemyMoveControl>().enabled);
             Assert.True(enemy.GetComponent<EnemyPatrol>().enabled);
 

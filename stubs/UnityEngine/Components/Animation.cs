@@ -26,6 +26,7 @@ namespace UnityEngine
         {
             public string destinationState;
             public bool hasExitTime;
+            public bool canTransitionToSelf;
             public Condition[] conditions;
         }
 
@@ -108,8 +109,8 @@ namespace UnityEngine
             {
                 State to = Find(t.destinationState);
                 Condition[] conditions = t.conditions ?? new Condition[0];
-                // Any State's transitions don't enter the state that plays.
-                if (t.hasExitTime != atEnd || to == null || transitions == m_AnyStateTransitions && to == current || !conditions.All(Holds)) continue;
+                // Any State's transitions enter the state that plays only when they can transition to self.
+                if (t.hasExitTime != atEnd || to == null || transitions == m_AnyStateTransitions && to == current && !t.canTransitionToSelf || !conditions.All(Holds)) continue;
                 foreach (Condition c in conditions)
                     if (c.mode == ConditionMode.If && triggers.Contains(c.parameter)) bools[c.parameter] = false;
                 return to;

@@ -109,11 +109,11 @@ namespace Tests
             Assert.Equal(MissionState.Actived, Saved(offered.tag).state);
             Assert.False(zone.gameObject.activeSelf);
 
-            EngineLoop.RunSeconds(59);
-            Assert.False(zone.gameObject.activeSelf);
-            EngineLoop.RunSeconds(2);
-            Assert.True(zone.gameObject.activeSelf);
-            Assert.NotEqual(offered, zone.CurrentMissionInfo);
+            // The water is brought to this NPC: its hand-over stays past the interval, and the
+            // next offer waits for the quest's end.
+            EngineLoop.RunSeconds(61);
+            Assert.Equal(offered.tag == "sideMission1", giver.transform.Find("AcceptZone").gameObject.activeSelf);
+            Assert.Equal(offered.tag != "sideMission1", zone.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Errors);
         }
 
@@ -353,6 +353,12 @@ namespace Tests
             AssertFinished("sideMission1", "sideMission2", "WaterBottle", 1);
             Assert.Equal(tuna + 10, InBag("CannedTuna"));
             Assert.False(accept.gameObject.activeSelf);
+            Transform offer = accept.parent.Find("GiverZone");
+            EngineLoop.RunSeconds(59);
+            Assert.False(offer.gameObject.activeSelf);
+            EngineLoop.RunSeconds(2);
+            Assert.True(offer.gameObject.activeSelf);
+            Assert.NotEqual("sideMission1", offer.GetComponent<MissionGiverZone>().CurrentMissionInfo.tag);
         }
 
         [Fact]

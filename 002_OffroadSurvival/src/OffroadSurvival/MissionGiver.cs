@@ -118,9 +118,11 @@ namespace OffroadSurvival
                 Singleton<MissionManager>.Instance.ActivateMission(curMissionInfo.tag);
 
                 // Activation comes before release, and a new offer is scheduled
-                // giveMissionIntervalMin minutes later.
+                // giveMissionIntervalMin minutes later, unless a bring quest now waits on this NPC:
+                // its end schedules the offer (DeactivateBringQuest).
                 ReleaseMission();
-                ScheduleNextAssignMission();
+                if (acceptZone == null || !acceptZone.gameObject.activeSelf)
+                    ScheduleNextAssignMission();
             }
         }
 

@@ -140,7 +140,7 @@ namespace OffroadSurvival
 					if (mission.GetMissionZone(out coord, out radius))
 					{
 						GameObject zoneObject = Instantiate(questZonePrefab);
-						zoneObject.transform.SetParent(minimapImage.gameObject.transform);
+						zoneObject.transform.SetParent(minimapImage.gameObject.transform, false);
 						Vector2 cent = ConvertPosToMap(coord);
 
 						// A point one radius east of the centre gives the zone radius in map

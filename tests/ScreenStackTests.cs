@@ -24,15 +24,22 @@ namespace Tests
             return screen;
         }
 
+        readonly LoadingScreen lower, upper;
+        readonly GUIController gui;
+        readonly PauseListener listener = new PauseListener();
+
+        public ScreenStackTests()
+        {
+            lower = Screen("Lower");
+            upper = Screen("Upper");
+            gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { lower, upper }));
+            EngineLoop.Frame();
+            gui.AddGlobalListener(listener);
+        }
+
         [Fact]
         public void StackedPausingScreensPauseOnceAndShowTheScreenBeneathWhenPopped()
         {
-            LoadingScreen lower = Screen("Lower"), upper = Screen("Upper");
-            GUIController gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { lower, upper }));
-            EngineLoop.Frame();
-            var listener = new PauseListener();
-            gui.AddGlobalListener(listener);
-
             gui.PushScreen(lower, true);
             gui.PushScreen(upper, false);
             Assert.False(lower.IsShowed);
@@ -53,12 +60,6 @@ namespace Tests
         [Fact]
         public void HidingPausingScreensByTypeOrUnderAScreenShownWithHideAllGivesBackTheirPauseOnce()
         {
-            LoadingScreen lower = Screen("Lower"), upper = Screen("Upper");
-            GUIController gui = Boot.Add<GUIController>("GUIController", null, ("currentScreens", new GUIScreen[] { lower, upper }));
-            EngineLoop.Frame();
-            var listener = new PauseListener();
-            gui.AddGlobalListener(listener);
-
             gui.PushScreen(lower, true);
             gui.PushScreen(upper, true);
             gui.HideScreen<LoadingScreen>();

@@ -57,9 +57,10 @@ namespace Tests
             Assert.True(EngineLoop.Errors.Count == 0, string.Join("\n", EngineLoop.Errors));
         }
 
-        void GetIn()
+        /// <summary>The player walks up to the level's car and gets in.</summary>
+        internal static void GetIn()
         {
-            EngineLoop.BeginTrigger(car.GetComponent<Collider>(), player.GetComponent<Collider>());
+            EngineLoop.BeginTrigger(LevelScene.Car.GetComponent<Collider>(), LevelScene.Player.GetComponent<Collider>());
             EngineLoop.Frame();
             Interact("Get in");
         }
@@ -259,12 +260,13 @@ namespace Tests
             NoErrors();
         }
 
-        /// <summary>The physics engine's contacts as the car meets the victim: the Ram trigger, then the collision; the speed it met it at.</summary>
-        float Ram(Component victim)
+        /// <summary>The physics engine's contacts as the level's car meets the victim: the Ram trigger, then the collision; the speed it met it at.</summary>
+        internal static float Ram(Component victim)
         {
+            PlayerCarControl car = LevelScene.Car;
             EngineLoop.BeginTrigger(car.transform.Find("Ram").GetComponent<Collider>(), victim.GetComponent<Collider>());
             EngineLoop.Frame();
-            float speed = rcc.speed;
+            float speed = car.GetComponent<RCC_CarControllerV3>().speed;
             EngineLoop.Call(car, "OnCollisionEnter", new Collision(victim.gameObject));
             return speed;
         }

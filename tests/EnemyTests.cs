@@ -114,9 +114,7 @@ namespace Tests
         {
             Level level = Enter();
             EnemyControl enemy = ZoneEnemy();
-            EngineLoop.BeginTrigger(LevelScene.Car.GetComponent<Collider>(), level.Player.GetComponent<CapsuleCollider>());
-            EngineLoop.Frame();
-            CarTests.Interact("Get in");
+            CarTests.GetIn();
             Input.SetAxis("Vertical", 1f);
             Play.RunUntil(() => LevelScene.Car.GetComponent<RCC_CarControllerV3>().speed >= 20f, 3f);
             Input.SetAxis("Vertical", 0f);

@@ -148,13 +148,11 @@ namespace Tests
             Play();
             MissionGiver npc = GiverNpc("sideMission3");
             MissionGiverZone zone = npc.transform.Find("MissionGiver/GiverZone").GetComponent<MissionGiverZone>();
-            Interact(LevelScene.Car);
+            CarTests.GetIn();
             Input.SetAxis("Vertical", 1f);
-            for (int f = 0; f < 150 && LevelScene.Car.GetComponent<RCC_CarControllerV3>().speed < 20f; f++) EngineLoop.Frame();
+            Tests.Play.RunUntil(() => LevelScene.Car.GetComponent<RCC_CarControllerV3>().speed >= 20f, 3f);
             Input.SetAxis("Vertical", 0f);
-            EngineLoop.BeginTrigger(LevelScene.Car.transform.Find("Ram").GetComponent<Collider>(), npc.GetComponent<Collider>());
-            EngineLoop.Frame();
-            EngineLoop.Call(LevelScene.Car, "OnCollisionEnter", new Collision(npc.gameObject));
+            CarTests.Ram(npc);
             Assert.False(npc.GetComponent<EnemyMoveControl>().enabled);
             EngineLoop.RunSeconds(3);
             Assert.True(npc.GetComponent<EnemyMoveControl>().enabled);

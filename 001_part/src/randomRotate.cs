@@ -1,11 +1,8 @@
-using System;
 using UnityEngine;
 
-[Serializable]
-public partial class randomRotate : MonoBehaviour {
-    public float rotateEverySecond;
+public class randomRotate : MonoBehaviour {
+    public float rotateEverySecond = 1;
     public Quaternion rotTarget;
-    public randomRotate() => rotateEverySecond = 1;
     public virtual void Start() {
         randomRot();
         // Interval is read only here; zero delay also fires immediately.
@@ -14,8 +11,6 @@ public partial class randomRotate : MonoBehaviour {
     /// <summary>
     /// Blend factor grows with play time; Lerp clamps it at 1.
     /// </summary>
-    public virtual void Update() => this.transform.rotation = Quaternion.Lerp(this.transform.rotation, rotTarget, Time.time * Time.deltaTime);
-    public virtual void randomRot() => rotTarget = UnityEngine.Random.rotation;
-    public virtual void Main() {
-    }
+    public virtual void Update() => transform.rotation = Quaternion.Lerp(transform.rotation, rotTarget, Time.time * Time.deltaTime);
+    public virtual void randomRot() => rotTarget = Random.rotation;
 }

@@ -50,7 +50,7 @@ public class CombineMeshes : MonoBehaviour {
             go.AddComponent(typeof(MeshFilter));
             go.AddComponent<MeshRenderer>();
             go.GetComponent<Renderer>().material = material;
-            MeshFilter filter =go.GetComponent<MeshFilter>() as MeshFilter;
+            MeshFilter filter =go.GetComponent<MeshFilter>();
             // true, true merges everything into one submesh and applies each instance's transform.
             filter.mesh.CombineMeshes(combineInstanceArrays[material].ToArray(), true, true);
         }

@@ -24,14 +24,13 @@ namespace OffroadSurvival
 		{
 			// The trigger path only calls PrepareHardBlow; damage and impulses are applied in
 			// OnCollisionEnterCustom.
-			IDamageReceiver card = other.gameObject.GetComponent<IDamageReceiver>();
-			if(card != null)
+			IDamageReceiver receiver = other.gameObject.GetComponent<IDamageReceiver>();
+			if(receiver != null)
 			{
 				if( carControl.speed >= minVelocityByRam 
-					&& CheckForEnemies(card) && card.IsActived)
+					&& CheckForEnemies(receiver) && receiver.IsActived)
 				{
-					Vector3 dir = (other.gameObject.transform.position - gameObject.transform.position).normalized;
-					card.PrepareHardBlow();
+					receiver.PrepareHardBlow();
 				}
 			}
 		}
@@ -48,11 +47,11 @@ namespace OffroadSurvival
 				if (carControl.speed >= minVelocityByRam 
 					&& CheckForEnemies(recv) && recv.IsActived)
 				{
-					Parameter p = paramSystem.FindParam(ParameterType.Damage);
+					Parameter damageParam = paramSystem.FindParam(ParameterType.Damage);
 					// Where the speed lies between the minimum and the maximum, from 0 to 1: with
-					// min 10, max 30 and speed 20 the ratio is 0.5; at max and above damage is p.Max.
+					// min 10, max 30 and speed 20 the ratio is 0.5; at max and above damage is damageParam.Max.
 					float speedRatio = Mathf.Clamp01((carControl.speed - minVelocityByRam) / (maxVelocityByRam - minVelocityByRam));
-					float damageValue = p.Min + (p.Max - p.Min) * speedRatio;
+					float damageValue = damageParam.Min + (damageParam.Max - damageParam.Min) * speedRatio;
 					recv.ReceiveDamage(damageValue);
 
 					Rigidbody carRB = carControl.GetComponent<Rigidbody>();

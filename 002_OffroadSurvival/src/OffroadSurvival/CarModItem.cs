@@ -211,11 +211,11 @@ namespace OffroadSurvival
                 propInfo.paramTextValue = paramMod.paramValue.ToString("0");
                 properties.Add(propInfo);
             }
-            PropertyInfo propInfo2 = new PropertyInfo(){
+            PropertyInfo durabilityInfo = new PropertyInfo(){
                 paramType = ParameterType.Durability,
                 paramTextValue = durability.ToString("0")+"%"
             };
-            properties.Add(propInfo2);
+            properties.Add(durabilityInfo);
         }
 	}
 }

@@ -128,14 +128,14 @@ namespace OffroadSurvival
                     carModSystem.TakeOff(socket.CurrentItem, null);
                 }
             }
-            foreach (var val in removeItems)
-                carModSystem.VirtualEquipmentContainer.RemoveCustomItem(val, 1);
+            foreach (var removeItem in removeItems)
+                carModSystem.VirtualEquipmentContainer.RemoveCustomItem(removeItem, 1);
 
             foreach (var carMod in allItemsConfig.carModItems.items)
             {
-                var prefab = Instantiate(carMod.itemPrefab);
-                prefab.transform.localPosition = Vector3.zero;
-                Item item = prefab.GetComponent<Item>();
+                var itemObject = Instantiate(carMod.itemPrefab);
+                itemObject.transform.localPosition = Vector3.zero;
+                Item item = itemObject.GetComponent<Item>();
                 carModSystem.VirtualEquipmentContainer.AddCustomItem(item, 1);
                 carModSystem.Equip(item as CarModItem, null);
             }

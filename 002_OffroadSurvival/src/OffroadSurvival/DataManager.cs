@@ -465,11 +465,11 @@ namespace OffroadSurvival
 		public void UpdateEquipmentDurability(EquipmentItem item, float newValue)
 		{
 			string itemType = item.Name;
-			foreach( ContainerSocketData sketData in data.playerData.equipment.equipmentsData.sockets )
+			foreach( ContainerSocketData socketData in data.playerData.equipment.equipmentsData.sockets )
 			{
-				if( sketData.item.itemType == itemType )
+				if( socketData.item.itemType == itemType )
 				{
-					sketData.item.values.durability = newValue;
+					socketData.item.values.durability = newValue;
 				}
 			}
 			SetDataDirty();
@@ -497,11 +497,11 @@ namespace OffroadSurvival
 			if( data.playerCarData.modSystem.carModItemsData.sockets == null ) return;
 
 			string itemType = item.Name;
-			foreach( ContainerSocketData sketData in data.playerCarData.modSystem.carModItemsData.sockets )
+			foreach( ContainerSocketData socketData in data.playerCarData.modSystem.carModItemsData.sockets )
 			{
-				if( sketData.item.itemType == itemType )
+				if( socketData.item.itemType == itemType )
 				{
-					sketData.item.values.durability = newValue;
+					socketData.item.values.durability = newValue;
 				}
 			}
 			SetDataDirty();

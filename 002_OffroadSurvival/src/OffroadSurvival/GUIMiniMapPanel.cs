@@ -58,7 +58,7 @@ namespace OffroadSurvival
 			mapPos.x = Mathf.Min((this.minimapImage.mainTexture.width - this.maskImage.rectTransform.rect.width / 2f), mapPos.x);
 			mapPos.y = Mathf.Min((this.minimapImage.mainTexture.height - this.maskImage.rectTransform.rect.height / 2f), mapPos.y);
 			// Negated because moving the map left brings a point at +x to the centre.
-			minimapImage.rectTransform.localPosition = (Vector3)(-mapPos);
+			minimapImage.rectTransform.localPosition = -mapPos;
 
 			float playerYAngle = LevelManager.Instance.CurrentLevel.PlayerTransform.eulerAngles.y;
 			// With no car under the player, the garage's current car is shown where it stands;
@@ -67,7 +67,7 @@ namespace OffroadSurvival
 			{
 				carMarker.gameObject.SetActive(additionalMarkersAreShown);
 				var carPos = ConvertPosToMap(LevelManager.Instance.CurrentLevel.Garage.CurrentCar.transform.position);
-				carMarker.rectTransform.localPosition = (Vector3)carPos;
+				carMarker.rectTransform.localPosition = carPos;
 			}
 			else
 			{

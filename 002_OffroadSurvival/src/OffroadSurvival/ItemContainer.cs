@@ -131,7 +131,7 @@ namespace OffroadSurvival
 					{
 						// After the loop, item refers to the newest clone, and that is what
 						// listeners receive.
-						GameObject newItem = Instantiate(item.gameObject) as GameObject;
+						GameObject newItem = Instantiate(item.gameObject);
 						newItem.transform.SetParent(sockets[foundedSocket].transform, false);
 						item = newItem.GetComponent<Item>();
 					}
@@ -255,7 +255,7 @@ namespace OffroadSurvival
 			}
 			else
 			{
-				GameObject newItem = Instantiate(item.gameObject) as GameObject;
+				GameObject newItem = Instantiate(item.gameObject);
 				item = newItem.GetComponent<Item>();
 				return AddItem(item, removedCount, true);
 			}
@@ -349,7 +349,7 @@ namespace OffroadSurvival
 			{				
 				GameObject newItemPref = DataManager.Instance.FoundItemByName(socket.item.itemType);
 
-				GameObject newItem = Instantiate(newItemPref) as GameObject;
+				GameObject newItem = Instantiate(newItemPref);
             	newItem.transform.localPosition = Vector3.zero;
             	Item item = newItem.GetComponent<Item>();
             	item.LoadItemData(socket.item);

@@ -284,9 +284,9 @@ namespace OffroadSurvival {
             if (Input.GetKeyDown(questsKeyCode)) {
                 if (screenStack.Count == 0) {
                     GUIScreen screenPrefabComponent = questsScreenPrefab.GetComponent<GUIScreen>();
-                    var qSscreen = FoundScreen(screenPrefabComponent.GetType());
-                    if (qSscreen != null) {
-                        PushScreen(qSscreen, true);
+                    var questsScreen = FoundScreen(screenPrefabComponent.GetType());
+                    if (questsScreen != null) {
+                        PushScreen(questsScreen, true);
                     }
                 } else {
                     GUIScreen topScreen = GetTopPopupScreen();

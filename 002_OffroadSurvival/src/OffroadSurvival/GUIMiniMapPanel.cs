@@ -127,14 +127,14 @@ namespace OffroadSurvival
 			}
 			mapMarkers.Clear();
 			int idx = -1;
-			int actCount = -1;
+			int lastActiveIndex = -1;
 			foreach (Mission mission in MissionManager.Instance.AllMissions)
 			{
 				idx++;
 				
 				if (mission.CurrentState == MissionState.Actived)
 				{
-					actCount = idx;
+					lastActiveIndex = idx;
 					Vector3 coord;
 					float radius;
 					if (mission.GetMissionZone(out coord, out radius))
@@ -155,9 +155,9 @@ namespace OffroadSurvival
 					}
 				}
 			}
-			// actCount holds the index of the last active mission in the list, not a count; -1
+			// lastActiveIndex holds the index of the last active mission in the list; -1
 			// means none is active.
-			additionalMarkersAreShown = actCount > 3 || actCount == -1;
+			additionalMarkersAreShown = lastActiveIndex > 3 || lastActiveIndex == -1;
 
 			Vector2 playerBase = ConvertPosToMap(LevelManager.Instance.CurrentLevel.GetMapPointLocation(playerBaseTag));
 			houseMarker.rectTransform.localPosition = playerBase;

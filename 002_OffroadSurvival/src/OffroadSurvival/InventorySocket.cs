@@ -75,14 +75,14 @@ namespace OffroadSurvival
 		/// Empties the slot when the count reaches zero and hands the item back through the out
 		/// parameter so the caller can destroy or reuse it.
 		/// </summary>
-		public int Remove(int count, out Item isNeedRemove)
+		public int Remove(int count, out Item removedItem)
 		{
 			int totalRemoved = Math.Min(Count, count);
 			Count -= totalRemoved;
-			isNeedRemove = null;
+			removedItem = null;
 			if (Count == 0)
 			{
-				isNeedRemove = currentItem;
+				removedItem = currentItem;
 				currentItem = null;
 			}
 			return totalRemoved;

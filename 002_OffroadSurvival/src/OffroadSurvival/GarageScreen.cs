@@ -38,8 +38,6 @@ namespace OffroadSurvival
 
         private IPlayerInventoryScreen playerListener;
 
-        public GarageScreen() : base() { }
-
         /// <summary>
         /// playerListener is null when the listener does not implement IPlayerInventoryScreen,
         /// which disables the consume and destroy buttons.

@@ -11,8 +11,6 @@ namespace OffroadSurvival
 
         private GUILocationOnMap[] locationsOnMap;
 
-        public GlobalMapScreen() : base() { }
-
         private void Awake()
         {
             locationsOnMap = GetComponentsInChildren<GUILocationOnMap>();

@@ -122,17 +122,17 @@ namespace OffroadSurvival
             if (tabType == MissionTabType.Other)
             {
                 state = MissionState.Actived;
-                checker = (byte)1;
+                checker = 1;
             }
             else if (tabType == MissionTabType.Story)
             {
                 state = MissionState.Actived;
-                checker = (byte)2;
+                checker = 2;
             }
             else
             {
                 state = MissionState.Finished;
-                checker = (byte)3;
+                checker = 3;
             }
             // Old buttons and the detail panel are cleared before new ones are added, so switching
             // tabs never leaves stale entries or rewards behind.

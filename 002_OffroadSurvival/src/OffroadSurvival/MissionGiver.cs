@@ -56,13 +56,13 @@ namespace OffroadSurvival
             // tag MissionManager accepts wins, and if none is free no zone or label is shown.
             if (curMissions == null || curMissions.Length == 0)
             {
-                curMissionInfo = Singleton<MissionManager>.Instance.AssignRandomMission();
+                curMissionInfo = MissionManager.Instance.AssignRandomMission();
             }
             else
             {
                 foreach (MissionInfo missionInfo in curMissions)
                 {
-                    if (Singleton<MissionManager>.Instance.AssignMission(missionInfo.tag))
+                    if (MissionManager.Instance.AssignMission(missionInfo.tag))
                     {
                         curMissionInfo = missionInfo;
                         break;
@@ -99,7 +99,7 @@ namespace OffroadSurvival
             if (curMissionInfo == null)
                 return;
 
-            Singleton<MissionManager>.Instance.ReleaseMission(curMissionInfo.tag);
+            MissionManager.Instance.ReleaseMission(curMissionInfo.tag);
             curMissionInfo = null;
 
             interactionZone.gameObject.SetActive(false);
@@ -115,7 +115,7 @@ namespace OffroadSurvival
         {
             if (curMissionInfo != null)
             {
-                Singleton<MissionManager>.Instance.ActivateMission(curMissionInfo.tag);
+                MissionManager.Instance.ActivateMission(curMissionInfo.tag);
 
                 // Activation comes before release, and a new offer is scheduled
                 // giveMissionIntervalMin minutes later, unless a bring quest now waits on this NPC:
@@ -169,7 +169,7 @@ namespace OffroadSurvival
             acceptZone.ClearInteraction();
             
             ScheduleNextAssignMission();
-            Singleton<LevelManager>.Instance.CurrentLevel.Player.OnCloseScreen();
+            LevelManager.Instance.CurrentLevel.Player.OnCloseScreen();
         }
     }
 }

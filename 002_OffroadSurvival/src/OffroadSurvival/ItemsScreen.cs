@@ -210,8 +210,8 @@ namespace OffroadSurvival
         {
             ClearSelect();
             item.ParentContainer.ToSelect(item);
-            var NeedDst = item.ParentContainer == leftGUIItemContainer;
-            GUIItemContainer dst = NeedDst ? rightGUIItemContainer : leftGUIItemContainer;
+            var isLeftItem = item.ParentContainer == leftGUIItemContainer;
+            GUIItemContainer dst = isLeftItem ? rightGUIItemContainer : leftGUIItemContainer;
             // A double click is the same socket holding the same item, clicked again within
             // doubleClickCut (0.2 s).
             if (lastClickedSocket == item && lastClickedItem == item.CurrentItem && (Time.time - lastClickTime) < doubleClickCut)
@@ -232,11 +232,11 @@ namespace OffroadSurvival
                 bool isEnemy = item.ParentContainer == rightGUIItemContainer;
                 // Anything in the right panel is passed as isEnemy, whatever the container kind.
                 itemTooltip.ShowTooltip(item.CurrentItem, item.transform, isEnemy, () => itemTooltip.HideTooltip());
-                var isUi = !string.IsNullOrEmpty(item.CurrentItem.UniqueTag);
+                var isUnique = !string.IsNullOrEmpty(item.CurrentItem.UniqueTag);
                 // Consume shows only for a left-panel consumable that is not a gas can and has no
                 // UniqueTag. Destroy only needs the left panel and no UniqueTag.
-                buttonConsume.gameObject.SetActive(NeedDst && item.CurrentItem.ItemClass == ItemClass.Consumed && (item.CurrentItem as ConsumedItem).ItemName != ConsumedItemName.GasCan && !isUi);
-                buttonDestroy.gameObject.SetActive(NeedDst && !isUi);
+                buttonConsume.gameObject.SetActive(isLeftItem && item.CurrentItem.ItemClass == ItemClass.Consumed && (item.CurrentItem as ConsumedItem).ItemName != ConsumedItemName.GasCan && !isUnique);
+                buttonDestroy.gameObject.SetActive(isLeftItem && !isUnique);
             }
             // This is recorded after every click, including one that just moved the item. The next
             // double-click test compares against what the socket holds now.

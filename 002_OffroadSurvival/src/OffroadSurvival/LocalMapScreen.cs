@@ -44,9 +44,9 @@ namespace OffroadSurvival
             playerMarker.rectTransform.rotation = Quaternion.AngleAxis(-angle, Vector3.forward);
             playerToken.rectTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
 
-            var houcePos = ConvertPosToMap(LevelManager.Instance.CurrentLevel.GetMapPointLocation(playerBaseTag));
+            var housePos = ConvertPosToMap(LevelManager.Instance.CurrentLevel.GetMapPointLocation(playerBaseTag));
             houseMarker.gameObject.SetActive(true);
-            houseMarker.rectTransform.localPosition = houcePos;
+            houseMarker.rectTransform.localPosition = housePos;
 
             // The car marker appears only when the player is not in a car, and then shows the
             // garage's current car.
@@ -78,22 +78,22 @@ namespace OffroadSurvival
                 float radius;
                 if (mission.GetMissionZone(out pos, out radius))
                 {
-                    var qs = Instantiate(questZonePrefab);
-                    qs.transform.SetParent(mapImage.gameObject.transform, false);
-                    var qsPos = ConvertPosToMap(pos);
+                    var questZone = Instantiate(questZonePrefab);
+                    questZone.transform.SetParent(mapImage.gameObject.transform, false);
+                    var questZonePos = ConvertPosToMap(pos);
                     // The radius is mapped by moving a point along world x by the radius. The
                     // distance between the two mapped points is the radius in map units, so the
                     // size doubles it.
                     pos.x += radius;
                     var offset = ConvertPosToMap(pos);
-                    float diameter = (qsPos - offset).magnitude;
-                    var rect = qs.GetComponent<RectTransform>();
-                    rect.localPosition = qsPos;
+                    float zoneRadius = (questZonePos - offset).magnitude;
+                    var rect = questZone.GetComponent<RectTransform>();
+                    rect.localPosition = questZonePos;
                     var size = new Vector2();
-                    size.x = diameter * 2f;
-                    size.y = diameter * 2f;
+                    size.x = zoneRadius * 2f;
+                    size.y = zoneRadius * 2f;
                     rect.sizeDelta = size;
-                    questImages.Add(qs);
+                    questImages.Add(questZone);
                 }
             }
 
@@ -108,19 +108,19 @@ namespace OffroadSurvival
         private Vector2 ConvertPosToMap(Vector3 worldPos)
         {
             var screenPos = GUIController.Instance.MinimapCamera.WorldToScreenPoint(worldPos);
-            int smallSight = Screen.width;
+            int smallSide = Screen.width;
             if (Screen.width > Screen.height)
             {
-                smallSight = Screen.height;
+                smallSide = Screen.height;
                 screenPos.x -= (Screen.width - Screen.height) / 2f;
             }
             else
             {
-                smallSight = Screen.width;
+                smallSide = Screen.width;
                 screenPos.y -= (Screen.height - Screen.width) / 2f;
             }
-            screenPos.x = screenPos.x / smallSight * mapImage.rectTransform.rect.width;
-            screenPos.y = screenPos.y / smallSight * mapImage.rectTransform.rect.height;
+            screenPos.x = screenPos.x / smallSide * mapImage.rectTransform.rect.width;
+            screenPos.y = screenPos.y / smallSide * mapImage.rectTransform.rect.height;
 
             return screenPos;
         }

@@ -52,7 +52,7 @@ namespace OffroadSurvival {
 
         public void OnFinishModification()
         {
-            int equippdeCnt = 0;
+            int equippedCount = 0;
             // Each required mod type counts once if any socket of that type holds an item.
             // Duplicate types in needEquipMods each need their own match.
             foreach (CarModType modType in carMissionInfo.needEquipMods)
@@ -61,13 +61,13 @@ namespace OffroadSurvival {
                 {
                     if (socket.CurrentItem != null && socket.carModType == modType)
                     {
-                        equippdeCnt++;
+                        equippedCount++;
                         break;
                     }
                 }
             }
 
-            if (equippdeCnt >= carMissionInfo.needEquipMods.Length)
+            if (equippedCount >= carMissionInfo.needEquipMods.Length)
             {
                 MissionManager.Instance.FinishMission(info.tag, true);
             }

@@ -275,17 +275,17 @@ namespace OffroadSurvival
 
 			if(type == ParameterType.Fuel)
 			{
-				Parameter p = paramSystem.FindParam(type);
+				Parameter param = paramSystem.FindParam(type);
 				// Fuel fraction of its range; below 0.25 the analytics event is sent once, and the
 				// set is cleared only after the fraction rises above 0.25 again.
-				float t = (newValue - p.Min) / (p.Max - p.Min);
-				if(t < 0.25f && !analyticsTypes.Contains(type))
+				float fuelFraction = (newValue - param.Min) / (param.Max - param.Min);
+				if(fuelFraction < 0.25f && !analyticsTypes.Contains(type))
 				{
 					if(!GameManager.Instance.IsDebug)
 						Analytics.CustomEvent("LowPlayerParameter", new Dictionary<string, object> { { "paramName", type.ToString() } });
 					analyticsTypes.Add(type);
 				}
-				else if(t > 0.25f && analyticsTypes.Contains(type))
+				else if(fuelFraction > 0.25f && analyticsTypes.Contains(type))
 				{
 					analyticsTypes.Remove(type);
 				}

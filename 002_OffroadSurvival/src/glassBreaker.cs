@@ -14,8 +14,8 @@ public class glassBreaker : MonoBehaviour {
 		// Disabling the collider stops further collisions, so the glass breaks only once.
 		GetComponent<MeshRenderer>().enabled = false;
         GetComponent<BoxCollider>().enabled = false;
-		GameObject x =(GameObject) Instantiate(brokenGlass, transform.position, transform.rotation);
-		x.transform.localScale = transform.localScale;
+		GameObject pieces = Instantiate(brokenGlass, transform.position, transform.rotation);
+		pieces.transform.localScale = transform.localScale;
 
 	    AudioSource audioSource = gameObject.AddComponent<AudioSource>();
 	    // breakSounds needs at least one clip; the integer Random.Range excludes its maximum.
@@ -23,7 +23,7 @@ public class glassBreaker : MonoBehaviour {
 	    audioSource.Play();
  		// Removed after ten seconds, together with the sound and the parented pieces.
  		Invoke("Destroy",10);
-        x.transform.parent = transform;
+        pieces.transform.parent = transform;
     }
 	
 	void Destroy()

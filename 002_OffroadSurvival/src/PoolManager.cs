@@ -21,7 +21,7 @@ public class PoolManager : MonoBehaviour {
         pooledObjects = new List<GameObject>();
         for(int i = 0; i < pooledAmount; i++)
         {
-            GameObject newObject = Instantiate(pooledObject) as GameObject;
+            GameObject newObject = Instantiate(pooledObject);
             newObject.SetActive(false);
             pooledObjects.Add(newObject);
         }
@@ -42,7 +42,7 @@ public class PoolManager : MonoBehaviour {
         if(canGrow)
         {
             // Grown objects come back active, unlike the initial ones.
-            GameObject newObject = Instantiate(pooledObject) as GameObject;
+            GameObject newObject = Instantiate(pooledObject);
             pooledObjects.Add(newObject);
             return newObject;
         }

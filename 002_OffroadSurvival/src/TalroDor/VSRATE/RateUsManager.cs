@@ -109,7 +109,7 @@ namespace TalroDor.VSRATE
             bundleIdAndroid = rateUsData.Get_Bundle_ID_Android();
             email = rateUsData.Get_E_Mail();
             CheckPlayerRatedUs();
-            self = this as RateUsManager;
+            self = this;
             StarsManager.onNewratingEvent += onNewratingEvent;
             buttonRateUs.SetActive(false);
             buttonWriteUs.SetActive(false);

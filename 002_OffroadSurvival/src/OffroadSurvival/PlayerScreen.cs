@@ -54,11 +54,11 @@ namespace OffroadSurvival
 		private void Start()
 		{
 			// Passes the attack button's bool state through to the listener unchanged.
-			buttonAttack.OnDown += delegate(bool b)
+			buttonAttack.OnDown += delegate(bool isDown)
 			{
 				if (playerListener != null)
 				{
-					playerListener.ChangeAttackButton(b);
+					playerListener.ChangeAttackButton(isDown);
 				}
 			};
 			cheatButton.gameObject.SetActive(Singleton<GameManager>.Instance.IsDebug);

@@ -120,16 +120,16 @@ namespace OffroadSurvival
             MissionRewardItem[] rewardItems = interactionZone.CurrentMissionInfo.rewardItems;
             foreach (MissionRewardItem missionRewardItem in rewardItems)
             {
-                GameObject gameObject = Object.Instantiate(rewardPrefab);
-                gameObject.transform.SetParent(rewardContainer, false);
-                GUIRewardIcon component = gameObject.GetComponent<GUIRewardIcon>();
-                if (component != null)
+                GameObject rewardObject = Object.Instantiate(rewardPrefab);
+                rewardObject.transform.SetParent(rewardContainer, false);
+                GUIRewardIcon rewardIcon = rewardObject.GetComponent<GUIRewardIcon>();
+                if (rewardIcon != null)
                 {
                     // Each reward item object must carry an Item component. Its icon is shown with
                     // the reward count.
-                    component.Init(missionRewardItem.item.GetComponent<Item>().Icon, missionRewardItem.count);
+                    rewardIcon.Init(missionRewardItem.item.GetComponent<Item>().Icon, missionRewardItem.count);
                 }
-                rewardIcons.Add(component);
+                rewardIcons.Add(rewardIcon);
             }
             if (interactionZone.CurrentMissionInfo.type == MissionType.FindItem)
             {

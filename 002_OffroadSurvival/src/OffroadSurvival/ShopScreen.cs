@@ -100,13 +100,13 @@ namespace OffroadSurvival
                 {
                     continue;
                 }
-                GameObject gameObject = Instantiate(guiProductButtonPrefab);
-                gameObject.transform.SetParent(productItemsContainer, false);
-                GUIShopItem component = gameObject.GetComponent<GUIShopItem>();
-                if (component != null)
+                GameObject productButton = Instantiate(guiProductButtonPrefab);
+                productButton.transform.SetParent(productItemsContainer, false);
+                GUIShopItem shopItem = productButton.GetComponent<GUIShopItem>();
+                if (shopItem != null)
                 {
-                    component.Init(purchase.productIcon, purchase, toggleGroup, UpdateProductInfo);
-                    currentShopItemList.Add(component);
+                    shopItem.Init(purchase.productIcon, purchase, toggleGroup, UpdateProductInfo);
+                    currentShopItemList.Add(shopItem);
                 }
             }
             StartCoroutine(SelectFirstItem());

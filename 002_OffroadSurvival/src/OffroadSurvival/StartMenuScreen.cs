@@ -40,8 +40,7 @@ namespace OffroadSurvival
 			}
 			// The max of Random.Range(int, int) is exclusive, so menuTheme needs at least one
 			// clip.
-			int num = Random.Range(0, menuTheme.Length);
-			SoundManager.PlayMusic(menuTheme[num], menuThemeVolume, true, false, 2f, 2f);
+			SoundManager.PlayMusic(menuTheme[Random.Range(0, menuTheme.Length)], menuThemeVolume, true, false, 2f, 2f);
 			continueButton.gameObject.SetActive(Singleton<DataManager>.Instance.IsGameStarted());
 			respawnImage.gameObject.SetActive(Singleton<DataManager>.Instance.GetDeathState());
 			// A dead player with no respawn tablets sees Continue but cannot use it.

@@ -36,13 +36,13 @@ public class QualityManager : Singleton<QualityManager> {
     /// </summary>
     private void Start()
     {
-        int memBytes = GetSystemMemorySize();
-        if (memBytes > 1600)
+        int memoryMB = GetSystemMemorySize();
+        if (memoryMB > 1600)
         {
             this.powerLevel = DevicePowerLevel.High;
             SetupHighLevel();
         }
-        else if (memBytes > 1024)
+        else if (memoryMB > 1024)
         {
             this.powerLevel = DevicePowerLevel.Middle;
             SetupMiddleLevel();

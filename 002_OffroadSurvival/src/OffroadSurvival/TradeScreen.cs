@@ -209,10 +209,10 @@ namespace OffroadSurvival
 
                 // Items with a unique tag can be neither consumed nor destroyed, so both buttons
                 // stay hidden for them.
-                bool isLessItem = !string.IsNullOrEmpty(item.CurrentItem.UniqueTag);
+                bool isUniqueItem = !string.IsNullOrEmpty(item.CurrentItem.UniqueTag);
 
-                buttonConsume.gameObject.SetActive(isLeftItem && item.CurrentItem.ItemClass == ItemClass.Consumed && !isLessItem);
-                buttonDestroy.gameObject.SetActive(isLeftItem && !isLessItem);
+                buttonConsume.gameObject.SetActive(isLeftItem && item.CurrentItem.ItemClass == ItemClass.Consumed && !isUniqueItem);
+                buttonDestroy.gameObject.SetActive(isLeftItem && !isUniqueItem);
             }
 
             lastClickedSocket = item;

@@ -10,17 +10,17 @@ namespace VALRABEX.Localization
 		{
 			string[] lines = System.Text.RegularExpressions.Regex.Split(csvText, "\r\n|\r|\n");
 						
-			int rowsCount = 0;
+			int columnCount = 0;
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string[] row = SplitCsvLine(lines[i]);
-				rowsCount = Mathf.Max(rowsCount, row.Length);
+				columnCount = Mathf.Max(columnCount, row.Length);
 			}
 			
 			
-			// Indexed [column, row]; rowsCount holds the widest line's field count, and the extra
+			// Indexed [column, row]; columnCount holds the widest line's field count, and the extra
 			// last row stays null.
-			string[,] result = new string[rowsCount,lines.Length + 1];
+			string[,] result = new string[columnCount,lines.Length + 1];
 			
 			for (int y = 0; y < lines.Length; y++)
 			{

@@ -121,7 +121,7 @@ namespace TalroDor.VSRATE
             StarsManager.onNewratingEvent -= onNewratingEvent;
         }
 
-        void onNewratingEvent(int num)
+        void onNewratingEvent(int starIndex)
         {
             if (panel == null)
             {
@@ -132,7 +132,7 @@ namespace TalroDor.VSRATE
                 closeRateUs = panel.transform.Find("ButtonClose").gameObject.GetComponent<Button>();
             }
             panel.SetActive(true);
-            float rating = num + 1;
+            float rating = starIndex + 1;
             if (buttonWriteUs == null)
             {
                 buttonWriteUs = panel.transform.Find("ButtonEmail").gameObject;

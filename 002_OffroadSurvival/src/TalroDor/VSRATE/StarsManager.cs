@@ -16,16 +16,17 @@ namespace TalroDor.VSRATE
         }
 
         /// <summary>
-        /// num is a zero-based star index. Stars 0..num turn opaque and the rest transparent, so
-        /// num 2 lights three stars. num must be below stars.Length, or stars[num] throws.
+        /// starIndex is zero-based. Stars 0..starIndex turn opaque and the rest transparent, so
+        /// starIndex 2 lights three stars. starIndex must be below stars.Length, or stars[starIndex]
+        /// throws.
         /// </summary>
-        public void OnClicked( int num )
+        public void OnClicked( int starIndex )
         {
-            for (int i = 0; i <= num; i++)
+            for (int i = 0; i <= starIndex; i++)
             {
                 SetColorAlpha( stars[i], 1f );
             }
-            for (int i = num + 1; i < stars.Length; i++)
+            for (int i = starIndex + 1; i < stars.Length; i++)
             {
                 SetColorAlpha( stars[i], 0f );
             }
@@ -34,7 +35,7 @@ namespace TalroDor.VSRATE
             // attaches.
             if( onNewratingEvent != null ) 
             {
-                onNewratingEvent( num );
+                onNewratingEvent( starIndex );
             }
         }
 

@@ -23,7 +23,7 @@ namespace DLCSystem {
             if (!Singleton<DLCManager>.IsAwake) {
                 Singleton<DLCManager>.Activate(null);
                 // Runs in this object's Awake, before the manager's Start or any later Init.
-                Singleton<DLCManager>.Instance.CopyParams(dlcUrl, projectName, initMode, isDebug);
+                DLCManager.Instance.CopyParams(dlcUrl, projectName, initMode, isDebug);
             }
         }
     }

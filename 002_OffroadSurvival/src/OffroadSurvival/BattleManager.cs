@@ -73,7 +73,7 @@ namespace OffroadSurvival
                 SoundManager.PlaySound(victorySound, victorySoundVolume);
             }
 
-            Singleton<LevelManager>.Instance.CurrentLevel.StartBackMusic();
+            LevelManager.Instance.CurrentLevel.StartBackMusic();
         }
     }
 }

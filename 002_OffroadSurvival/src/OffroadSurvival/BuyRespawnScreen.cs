@@ -8,9 +8,9 @@ namespace OffroadSurvival
     {
         public void ShopClick()
         {
-            var shopScreen = Singleton<GUIController>.Instance.FoundScreen<ShopScreen>();
-            Singleton<GUIController>.Instance.HideCurrentScreen();
-            Singleton<GUIController>.Instance.PushScreen(shopScreen, true);
+            var shopScreen = GUIController.Instance.FoundScreen<ShopScreen>();
+            GUIController.Instance.HideCurrentScreen();
+            GUIController.Instance.PushScreen(shopScreen, true);
             shopScreen.StartCoroutine(ShowRespawnShop(shopScreen));
         }
 
@@ -26,7 +26,7 @@ namespace OffroadSurvival
 
         public void BackClick()
         {           
-            Singleton<GUIController>.Instance.HideCurrentScreen();
+            GUIController.Instance.HideCurrentScreen();
         }
     }
 }

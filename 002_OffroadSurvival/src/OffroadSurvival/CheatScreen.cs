@@ -48,11 +48,11 @@ namespace OffroadSurvival
         {
             // Found by GameObject name; if nothing has that name, the mission panel code later
             // dereferences null.
-            cheatMissionGiver = Singleton<LevelManager>.Instance.CurrentLevel.MissionGivers.Find(x => x.name == "CheatTraderQuestGiver");
+            cheatMissionGiver = LevelManager.Instance.CurrentLevel.MissionGivers.Find(x => x.name == "CheatTraderQuestGiver");
 
             // Only missions whose parent object is named "OtherMissions" can be redirected to the
             // cheat giver.
-            var missions = System.Array.FindAll(Singleton<LevelManager>.Instance.CurrentLevel.LevelMissions, x => x.transform.parent.name == "OtherMissions");
+            var missions = System.Array.FindAll(LevelManager.Instance.CurrentLevel.LevelMissions, x => x.transform.parent.name == "OtherMissions");
             foreach (var mission in missions)
             {
                 var bringMission = mission.GetComponent<MissionBring>();
@@ -98,24 +98,24 @@ namespace OffroadSurvival
 
         public void TeleportToBase()
         {
-            var baseSpawn = Singleton<LevelManager>.Instance.CurrentLevel.MainBaseSpawn.transform.position;
-            Singleton<LevelManager>.Instance.CurrentLevel.Player.transform.position = baseSpawn;
-            Singleton<LevelManager>.Instance.CurrentLevel.Garage.RespawnCar();
+            var baseSpawn = LevelManager.Instance.CurrentLevel.MainBaseSpawn.transform.position;
+            LevelManager.Instance.CurrentLevel.Player.transform.position = baseSpawn;
+            LevelManager.Instance.CurrentLevel.Garage.RespawnCar();
         }
 
         public void TeleportTo(string pointName)
         {
             var pointPos = GameObject.Find(pointName).transform.position;
-            Singleton<LevelManager>.Instance.CurrentLevel.Player.transform.position = pointPos;
+            LevelManager.Instance.CurrentLevel.Player.transform.position = pointPos;
             // The car is placed two units to the side of the player, facing 90 degrees on Y, so
             // the two do not overlap.
-            Singleton<LevelManager>.Instance.CurrentLevel.Garage.CurrentCar.transform.position = pointPos + Vector3.right * 2;
-            Singleton<LevelManager>.Instance.CurrentLevel.Garage.CurrentCar.transform.rotation = Quaternion.Euler(0, 90, 0);
+            LevelManager.Instance.CurrentLevel.Garage.CurrentCar.transform.position = pointPos + Vector3.right * 2;
+            LevelManager.Instance.CurrentLevel.Garage.CurrentCar.transform.rotation = Quaternion.Euler(0, 90, 0);
         }
 
         public void EquipCar()
         {
-            CarModSystem carModSystem = Singleton<LevelManager>.Instance.CurrentLevel.Garage.CurrentCar.CarModSystem;
+            CarModSystem carModSystem = LevelManager.Instance.CurrentLevel.Garage.CurrentCar.CarModSystem;
             var removeItems = new List<Item>();
             // Every equipped mod is taken off and then removed from the virtual container before
             // every configured mod is instantiated and equipped, so repeated calls do not stack
@@ -143,7 +143,7 @@ namespace OffroadSurvival
 
         public void BackButton()
         {
-            Singleton<GUIController>.Instance.ShowLastScreen();
+            GUIController.Instance.ShowLastScreen();
         }
 
         #region REMARKS CHEAT PANEL
@@ -232,7 +232,7 @@ namespace OffroadSurvival
         {
             // Cheat on hides every giver and releases its missions; cheat off shows them again and
             // reassigns the missions.
-            foreach (var missionGiver in Singleton<LevelManager>.Instance.CurrentLevel.MissionGivers)
+            foreach (var missionGiver in LevelManager.Instance.CurrentLevel.MissionGivers)
             {
                 missionGiver.gameObject.SetActive(!isOn);
                 if (isOn)

@@ -34,7 +34,7 @@ namespace OffroadSurvival
             var reasonIndex = Array.FindIndex(reasons, (curReason) => curReason.reason == reason);
             if (reasonIndex != -1)
             {
-                reasonText.text = Singleton<LocalizationService>.Instance.GetTextByKey(reasons[reasonIndex].text);
+                reasonText.text = LocalizationService.Instance.GetTextByKey(reasons[reasonIndex].text);
             }
             else
             {
@@ -42,13 +42,13 @@ namespace OffroadSurvival
             }
             // The flag is stored as the string "true"; it is cleared before the screen is pushed,
             // so the respawn hint appears only once.
-            if (Singleton<DataManager>.Instance.IsFirstClear == "true")
+            if (DataManager.Instance.IsFirstClear == "true")
             {
-                Singleton<DataManager>.Instance.IsFirstClear = "false";
-                Singleton<GUIController>.Instance.PushScreen<YouHaveRespawnScreen>(true);
+                DataManager.Instance.IsFirstClear = "false";
+                GUIController.Instance.PushScreen<YouHaveRespawnScreen>(true);
             }
 
-            if (!Singleton<GameManager>.Instance.IsAdsDisabled)
+            if (!GameManager.Instance.IsAdsDisabled)
                 MIBEVO_Show.Instance.ShowNow();
         }
 
@@ -59,7 +59,7 @@ namespace OffroadSurvival
             var music = SoundManager.GetMusicAudio(musicId);
             music?.Stop();
             musicId = -1;
-            Singleton<LevelManager>.Instance.CurrentLevel.StartBackMusic();
+            LevelManager.Instance.CurrentLevel.StartBackMusic();
         }
 
         public void Init(ChangeReason deathReason)
@@ -71,14 +71,14 @@ namespace OffroadSurvival
         {
             // Without a respawn tablet the player is sent to the purchase screen instead of
             // respawning.
-            if (Singleton<DataManager>.Instance.GetRespawnTabletCount() > 0)
+            if (DataManager.Instance.GetRespawnTabletCount() > 0)
             {
-                Singleton<LevelManager>.Instance.CurrentLevel.Player.Respawn();
-                Singleton<GUIController>.Instance.ShowLastScreen();
+                LevelManager.Instance.CurrentLevel.Player.Respawn();
+                GUIController.Instance.ShowLastScreen();
             }
             else
             {
-                Singleton<GUIController>.Instance.PushScreen<BuyRespawnScreen>(true);
+                GUIController.Instance.PushScreen<BuyRespawnScreen>(true);
             }
         }
 
@@ -86,19 +86,19 @@ namespace OffroadSurvival
         {
             // Saved data is cleared before managers reload, so they start from a fresh state when
             // level 1 loads.
-            Singleton<DataManager>.Instance.Clear();
-            Singleton<GameManager>.Instance.ReloadAllManagers();
-            Singleton<LevelManager>.Instance.LoadDLCLevel(LevelIds.Level1);
+            DataManager.Instance.Clear();
+            GameManager.Instance.ReloadAllManagers();
+            LevelManager.Instance.LoadDLCLevel(LevelIds.Level1);
         }
 
         public void LeftGameClick()
         {
-            Singleton<GameManager>.Instance.LoadMenu();
+            GameManager.Instance.LoadMenu();
         }
 
         public void BackClick()
         {
-            Singleton<GUIController>.Instance.HideCurrentScreen();
+            GUIController.Instance.HideCurrentScreen();
         }
     }
 }

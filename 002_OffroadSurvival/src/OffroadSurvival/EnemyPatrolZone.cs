@@ -182,7 +182,7 @@ namespace OffroadSurvival
         private IEnumerator AddListenerNextFrame()
         {
             yield return null;
-            Singleton<GUIController>.Instance.AddGlobalListener(this);
+            GUIController.Instance.AddGlobalListener(this);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace OffroadSurvival
         /// </summary>
         private void Update()
         {
-            if (!Singleton<GUIController>.Instance.IsGamePaused)
+            if (!GUIController.Instance.IsGamePaused)
             {
                 foreach (ApplicantForRespawn applicant in enemiesToRespawn)
                 {
@@ -275,7 +275,7 @@ namespace OffroadSurvival
 
                             enemiesToRespawn.Dequeue();
 
-                            Vector3 playerPos = Singleton<LevelManager>.Instance.CurrentLevel.PlayerTransform.position;
+                            Vector3 playerPos = LevelManager.Instance.CurrentLevel.PlayerTransform.position;
                             float distanceSqr = Vector3.SqrMagnitude(playerPos - enemyControl.transform.position);
                             // A spawn far from the player starts inactive and is woken later by
                             // UpdateEnemiesVisibility.
@@ -304,11 +304,11 @@ namespace OffroadSurvival
 
         private void UpdateEnemiesVisibility()
         {
-            if(Singleton<LevelManager>.Instance.CurrentLevel == null ||
-               Singleton<LevelManager>.Instance.CurrentLevel.PlayerTransform == null)
+            if(LevelManager.Instance.CurrentLevel == null ||
+               LevelManager.Instance.CurrentLevel.PlayerTransform == null)
                     return;
 
-            Vector3 playerPos = Singleton<LevelManager>.Instance.CurrentLevel.PlayerTransform.position;
+            Vector3 playerPos = LevelManager.Instance.CurrentLevel.PlayerTransform.position;
 
             // Deactivating past 80 or pausing past 50 also takes the enemy out of the player's
             // battle as having run away. A paused enemy resumes within 50 only while the game
@@ -322,14 +322,14 @@ namespace OffroadSurvival
                     if (distSqr > DEACTIVATE_DISTANCE_SQR)
                     {
                         enemyControl.gameObject.SetActive(false);
-                        Singleton<LevelManager>.Instance.CurrentLevel.BattleManager.LeftEnemyFromBattle(enemyControl, LeftEnemyReason.RunAway);
+                        LevelManager.Instance.CurrentLevel.BattleManager.LeftEnemyFromBattle(enemyControl, LeftEnemyReason.RunAway);
                     }
                     else if (!enemyControl.IsPaused && distSqr > PAUSE_DISTANCE_SQR)
                     {
                         enemyControl.OnPausedGame();
-                        Singleton<LevelManager>.Instance.CurrentLevel.BattleManager.LeftEnemyFromBattle(enemyControl, LeftEnemyReason.RunAway);
+                        LevelManager.Instance.CurrentLevel.BattleManager.LeftEnemyFromBattle(enemyControl, LeftEnemyReason.RunAway);
                     }
-                    else if(enemyControl.IsPaused && distSqr < PAUSE_DISTANCE_SQR && !Singleton<GUIController>.Instance.IsGamePaused)
+                    else if(enemyControl.IsPaused && distSqr < PAUSE_DISTANCE_SQR && !GUIController.Instance.IsGamePaused)
                     {
                         enemyControl.OnResumeGame();
                     }

@@ -47,7 +47,7 @@ public class GUIEquipmentItem : MonoBehaviour, IDragHandler, IEndDragHandler, ID
         GetComponent<CanvasGroup>().blocksRaycasts = false;
         // Reparenting keeps the icon above sibling panels while dragging, and worldPositionStays
         // keeps it from jumping.
-        transform.SetParent(Singleton<GUIController>.Instance.transform, true);
+        transform.SetParent(GUIController.Instance.transform, true);
         successDragged = false;
     }
 	

@@ -40,7 +40,7 @@ namespace OffroadSurvival
             startParent = transform.parent;
             startSiblingIndex = transform.GetSiblingIndex();
             GetComponent<CanvasGroup>().blocksRaycasts = false;
-            transform.SetParent(Singleton<GUIController>.Instance.transform, true);
+            transform.SetParent(GUIController.Instance.transform, true);
             isDragSuccesses = false;
         }
 

@@ -23,7 +23,7 @@ namespace OffroadSurvival
 
         private void Start()
         {
-            OffroadSurvival.Config.LevelConfig level = Singleton<LevelManager>.Instance.FindLevel(levelId);
+            OffroadSurvival.Config.LevelConfig level = LevelManager.Instance.FindLevel(levelId);
             if (level != null)
             {
                 locationName.text = Singleton<VALRABEX.Localization.LocalizationService>.Instance.GetTextByKey(level.locationName);
@@ -40,7 +40,7 @@ namespace OffroadSurvival
 
         public void UpdatePlayerMarker()
         {
-            bool marked = Singleton<LevelManager>.Instance.CurrentLevel.LevelId == levelId;
+            bool marked = LevelManager.Instance.CurrentLevel.LevelId == levelId;
             playerMarker.gameObject.SetActive(marked);
 
             Vector3 pos;

@@ -29,7 +29,7 @@ namespace OffroadSurvival
             if(carObj == null)
             {
                 carObj = GameObject.Instantiate(carPrefab);
-                GameData data = Singleton<DataManager>.Instance.GetCurrentData;
+                GameData data = DataManager.Instance.GetCurrentData;
                 // A saved position of exactly zero is read as "no saved position", and the car is
                 // placed at the spawn zone. A saved car keeps its position but takes the spawn
                 // zone's rotation.

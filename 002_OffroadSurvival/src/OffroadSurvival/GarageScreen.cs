@@ -88,7 +88,7 @@ namespace OffroadSurvival
             // Modifications are finished before leaving so car changes apply when the screen
             // closes.
             guiCarMods.CarModSystem.FinishModifications();
-            Singleton<GUIController>.Instance.ShowLastScreen();
+            GUIController.Instance.ShowLastScreen();
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace OffroadSurvival
             if (playerListener != null && selectedItem != null && string.IsNullOrEmpty(selectedItem.CurrentItem.UniqueTag))
             {
                 // Analytics events are only sent outside debug mode.
-                if (!Singleton<GameManager>.Instance.IsDebug)
+                if (!GameManager.Instance.IsDebug)
                 {
                     Analytics.CustomEvent("ConsumeItem", new Dictionary<string, object>
                     {
@@ -206,7 +206,7 @@ namespace OffroadSurvival
         {
             if (playerListener != null && selectedItem != null && string.IsNullOrEmpty(selectedItem.CurrentItem.UniqueTag))
             {
-                if (!Singleton<GameManager>.Instance.IsDebug)
+                if (!GameManager.Instance.IsDebug)
                 {
                     Analytics.CustomEvent("DestroyItem", new Dictionary<string, object>
                     {

@@ -26,18 +26,18 @@ namespace OffroadSurvival
 
         public void BackButtonClick()
         {
-            Singleton<GUIController>.Instance.HideCurrentScreen();
+            GUIController.Instance.HideCurrentScreen();
         }
 
         public void MissionButtonClick()
         {
-            Singleton<GUIController>.Instance.PushScreen<MissionScreen>(true);
+            GUIController.Instance.PushScreen<MissionScreen>(true);
         }
 
         protected override void OnShow()
         {
-            placeText.text = Singleton<LocalizationService>.Instance.GetTextByKey(
-                Singleton<LevelManager>.Instance.CurrentLevel.Config.locationName);
+            placeText.text = LocalizationService.Instance.GetTextByKey(
+                LevelManager.Instance.CurrentLevel.Config.locationName);
             foreach (var loc in locationsOnMap)
             {
                 loc.UpdatePlayerMarker();
@@ -48,13 +48,13 @@ namespace OffroadSurvival
         {
             // Picking the current location does nothing; other locations open the trip popup if it
             // exists.
-            if (Singleton<LevelManager>.Instance.CurrentLevel.LevelId != levelId)
+            if (LevelManager.Instance.CurrentLevel.LevelId != levelId)
             {
-                var locationTripPopup = Singleton<GUIController>.Instance.FoundScreen<LocationTripPopup>();
+                var locationTripPopup = GUIController.Instance.FoundScreen<LocationTripPopup>();
                 if (locationTripPopup != null)
                 {
-                    locationTripPopup.Init(Singleton<LevelManager>.Instance.FindLevel(levelId));
-                    Singleton<GUIController>.Instance.PushScreen(locationTripPopup, true);
+                    locationTripPopup.Init(LevelManager.Instance.FindLevel(levelId));
+                    GUIController.Instance.PushScreen(locationTripPopup, true);
                 }
             }
         }

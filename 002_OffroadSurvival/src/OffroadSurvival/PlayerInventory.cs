@@ -48,12 +48,12 @@ namespace OffroadSurvival
 		#region gui
 		public void OpenInventory(ParametersSystem playerParams)
 		{
-			PlayerInventoryScreen screen = Singleton<GUIController>.Instance.FoundScreen<PlayerInventoryScreen>();
+			PlayerInventoryScreen screen = GUIController.Instance.FoundScreen<PlayerInventoryScreen>();
 			screen.SetGuiListener(this);
 			
 			screen.Init(Bag, Equipment, playerParams);
 
-			Singleton<GUIController>.Instance.PushScreen(screen, true);
+			GUIController.Instance.PushScreen(screen, true);
 		}
 		#endregion
 
@@ -67,7 +67,7 @@ namespace OffroadSurvival
 		{
 			if (!isLoading)
 			{
-				Singleton<DataManager>.Instance.UpdatePlayerInventory(playerContainer);
+				DataManager.Instance.UpdatePlayerInventory(playerContainer);
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace OffroadSurvival
 		{
 			if (!isLoading)
 			{
-				Singleton<DataManager>.Instance.UpdatePlayerInventory(playerContainer);
+				DataManager.Instance.UpdatePlayerInventory(playerContainer);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace OffroadSurvival
         {
 			if (!isLoading)
 			{
-				Singleton<DataManager>.Instance.UpdatePlayerEquipment(equipment);
+				DataManager.Instance.UpdatePlayerEquipment(equipment);
 			}
         }
 
@@ -111,7 +111,7 @@ namespace OffroadSurvival
         {
 			if (!isLoading)
 			{
-				Singleton<DataManager>.Instance.UpdatePlayerEquipment(equipment);
+				DataManager.Instance.UpdatePlayerEquipment(equipment);
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace OffroadSurvival
         {
 			if (!isLoading)
 			{
-				Singleton<DataManager>.Instance.UpdateEquipmentDurability(item, newValue);
+				DataManager.Instance.UpdateEquipmentDurability(item, newValue);
 			}
 		}
 		#endregion

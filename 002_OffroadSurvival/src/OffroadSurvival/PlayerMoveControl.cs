@@ -35,7 +35,7 @@ namespace OffroadSurvival
         {
             targetSpeed = 0f;
             currentSpeed = 0f;
-            Singleton<DataManager>.Instance.UpdatePlayerPosition(transform); 
+            DataManager.Instance.UpdatePlayerPosition(transform); 
         }
 
         private void Update()
@@ -59,7 +59,7 @@ namespace OffroadSurvival
 
                 if (moveOn.x != 0 || moveOn.z != 0)
                 {
-                    Singleton<DataManager>.Instance.UpdatePlayerPosition(transform);
+                    DataManager.Instance.UpdatePlayerPosition(transform);
                 }
             }
 

@@ -9,19 +9,19 @@ namespace OffroadSurvival
             switch (type)
             {
                 case ParameterType.HealthLevel:
-                    Singleton<GUIController>.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowHealth, newValue);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowHealth, newValue);
                     break;
                 case ParameterType.HungryLevel:
-                    Singleton<GUIController>.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowHunger, newValue);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowHunger, newValue);
                     break;
                 case ParameterType.ThirstLevel:
-                    Singleton<GUIController>.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowThrist, newValue);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowThrist, newValue);
                     break;
                 case ParameterType.Stamina:
-                    Singleton<GUIController>.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowStamina, newValue);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowStamina, newValue);
                     break;
                 case ParameterType.Temperature:
-                    Singleton<GUIController>.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowTemperature, newValue);
+                    GUIController.Instance.FoundScreen<OverlayScreen>().RaiseEvent(RemarkEvents.LowTemperature, newValue);
                     break;
                 default:
                     break;

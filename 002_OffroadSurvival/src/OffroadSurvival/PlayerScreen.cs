@@ -61,7 +61,7 @@ namespace OffroadSurvival
 					playerListener.ChangeAttackButton(isDown);
 				}
 			};
-			cheatButton.gameObject.SetActive(Singleton<GameManager>.Instance.IsDebug);
+			cheatButton.gameObject.SetActive(GameManager.Instance.IsDebug);
 		}
 
 		/// <summary>
@@ -175,19 +175,19 @@ namespace OffroadSurvival
 
 		public void OpenMissions()
 		{
-			Singleton<GUIController>.Instance.PushScreen<MissionScreen>(true);
+			GUIController.Instance.PushScreen<MissionScreen>(true);
 		}
 
 		public void OpenMap()
 		{
-			Singleton<GUIController>.Instance.PushScreen<LocalMapScreen>(true);
+			GUIController.Instance.PushScreen<LocalMapScreen>(true);
 		}
 
 		public void OnBrokenItem(EquipmentItem item)
 		{
 			brokenItemIcon.SetItemState(item, true);
 			// Debug sessions send no analytics event.
-			if (!Singleton<GameManager>.Instance.IsDebug)
+			if (!GameManager.Instance.IsDebug)
 			{
 				Dictionary<string, object> eventData = new Dictionary<string, object>();
 				eventData.Add("ItemName", item.Name);
@@ -207,7 +207,7 @@ namespace OffroadSurvival
 
 		public void CheatPanelOpen()
 		{
-			Singleton<GUIController>.Instance.PushScreen<CheatScreen>(true);
+			GUIController.Instance.PushScreen<CheatScreen>(true);
 		}
 
 		/// <summary>
@@ -243,9 +243,9 @@ namespace OffroadSurvival
 		public void OnShopClick()
 		{
 			// Clicks are ignored until ShopManager reports it is initialized.
-			if (Singleton<ShopManager>.Instance.IsInitialized())
+			if (ShopManager.Instance.IsInitialized())
 			{
-				Singleton<GUIController>.Instance.PushScreen<ShopScreen>(true);
+				GUIController.Instance.PushScreen<ShopScreen>(true);
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace OffroadSurvival
 
         public void BackButton()
         {
-            Singleton<GUIController>.Instance.ShowLastScreen();
+            GUIController.Instance.ShowLastScreen();
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace OffroadSurvival
             {
                 itemsScreenListener.OnCloseScreen();
             }
-            Singleton<GUIController>.Instance.ShowLastScreen();
+            GUIController.Instance.ShowLastScreen();
         }
 
         private void OnEnable()
@@ -112,8 +112,8 @@ namespace OffroadSurvival
             ClearMissionInfoPanel();
             // Keys come from the mission tag. For example, tag "bridge" gives "bridge.name" and
             // "bridge.description".
-            missionNameText.text = Singleton<LocalizationService>.Instance.GetTextByKey(interactionZone.CurrentMissionInfo.tag + ".name");
-            missionDescriptionText.text = Singleton<LocalizationService>.Instance.GetTextByKey(interactionZone.CurrentMissionInfo.tag + ".description");
+            missionNameText.text = LocalizationService.Instance.GetTextByKey(interactionZone.CurrentMissionInfo.tag + ".name");
+            missionDescriptionText.text = LocalizationService.Instance.GetTextByKey(interactionZone.CurrentMissionInfo.tag + ".description");
             // The reward area and its heading are hidden when the mission has no reward items.
             rewardContainer.gameObject.SetActive(interactionZone.CurrentMissionInfo.rewardItems.Length > 0);
             rewardText.gameObject.SetActive(interactionZone.CurrentMissionInfo.rewardItems.Length > 0);
@@ -135,7 +135,7 @@ namespace OffroadSurvival
             {
                 FindItemMissionInfo findItemMissionInfo = interactionZone.CurrentMissionInfo as FindItemMissionInfo;
                 targetContainer.gameObject.SetActive(true);
-                targetText.text = Singleton<LocalizationService>.Instance.GetTextByKey("missionscreen.target.finditem");
+                targetText.text = LocalizationService.Instance.GetTextByKey("missionscreen.target.finditem");
                 if (targetIcon != null)
                 {
                     // A FindItem target always shows a count of 1.
@@ -145,10 +145,10 @@ namespace OffroadSurvival
             else if (interactionZone.CurrentMissionInfo.type == MissionType.Bring)
             {
                 targetContainer.gameObject.SetActive(true);
-                targetText.text = Singleton<LocalizationService>.Instance.GetTextByKey("missionscreen.target.bring");
+                targetText.text = LocalizationService.Instance.GetTextByKey("missionscreen.target.bring");
                 // The Bring count comes from the running mission. If none matches, the target icon
                 // is left unchanged.
-                Mission mission = Singleton<MissionManager>.Instance.FindMission(interactionZone.CurrentMissionInfo);
+                Mission mission = MissionManager.Instance.FindMission(interactionZone.CurrentMissionInfo);
                 if (mission != null)
                 {
                     MissionBring missionBring = (mission as MissionScene).Helper as MissionBring;
@@ -169,7 +169,7 @@ namespace OffroadSurvival
             if (interactionZone != null)
             {
                 // Debug sessions send no analytics event.
-                if (!Singleton<GameManager>.Instance.IsDebug)
+                if (!GameManager.Instance.IsDebug)
                 {
                     Dictionary<string, object> eventData = new Dictionary<string, object>();
                     eventData.Add("giverName", interactionZone.gameObject.name);

@@ -55,13 +55,13 @@ namespace OffroadSurvival
         /// </summary>
         protected override void OnShow()
         {
-            noAdsButton.interactable = !Singleton<GameManager>.Instance.IsAdsDisabled;
+            noAdsButton.interactable = !GameManager.Instance.IsAdsDisabled;
             UpdateProductItemsList(ProductType.Pack);
         }
 
         public void BackButtonClick()
         {
-            Singleton<GUIController>.Instance.ShowLastScreen();
+            GUIController.Instance.ShowLastScreen();
         }
 
         public void PacksOnClick()
@@ -137,7 +137,7 @@ namespace OffroadSurvival
         private void OnBuyClick(PurchaseInfo info)
         {
             Debug.Log("OnBuyClick with product: " + info.productTitle);
-            Singleton<ShopManager>.Instance.BuyProductID(info.productId, delegate (bool result)
+            ShopManager.Instance.BuyProductID(info.productId, delegate (bool result)
             {
                 // The screen closes only on a successful purchase. On failure it stays open.
                 if (result)

@@ -41,15 +41,15 @@ namespace OffroadSurvival
 			// The max of Random.Range(int, int) is exclusive, so menuTheme needs at least one
 			// clip.
 			SoundManager.PlayMusic(menuTheme[Random.Range(0, menuTheme.Length)], menuThemeVolume, true, false, 2f, 2f);
-			continueButton.gameObject.SetActive(Singleton<DataManager>.Instance.IsGameStarted());
-			respawnImage.gameObject.SetActive(Singleton<DataManager>.Instance.GetDeathState());
+			continueButton.gameObject.SetActive(DataManager.Instance.IsGameStarted());
+			respawnImage.gameObject.SetActive(DataManager.Instance.GetDeathState());
 			// A dead player with no respawn tablets sees Continue but cannot use it.
-			if (Singleton<DataManager>.Instance.GetDeathState() && Singleton<DataManager>.Instance.GetRespawnTabletCount() == 0)
+			if (DataManager.Instance.GetDeathState() && DataManager.Instance.GetRespawnTabletCount() == 0)
 			{
 				continueButton.interactable = false;
 			}
 			// The ad is shown only when ads are enabled and a saved game exists.
-			if (!Singleton<GameManager>.Instance.IsAdsDisabled && Singleton<DataManager>.Instance.IsGameStarted())
+			if (!GameManager.Instance.IsAdsDisabled && DataManager.Instance.IsGameStarted())
 			{
 				MIBEVO_Show.Instance.ShowNow();
 			}
@@ -57,26 +57,26 @@ namespace OffroadSurvival
 
 		public void NewGameButtonClick()
 		{
-			Singleton<GUIController>.Instance.ShowScreen<SlideShowScreen>(false);
+			GUIController.Instance.ShowScreen<SlideShowScreen>(false);
 		}
 
 		private void StartNewGame()
 		{
-			Singleton<DataManager>.Instance.Clear();
-			Singleton<GameManager>.Instance.ReloadAllManagers();
-			Singleton<LevelManager>.Instance.LoadDLCLevel(LevelIds.Level1);
+			DataManager.Instance.Clear();
+			GameManager.Instance.ReloadAllManagers();
+			LevelManager.Instance.LoadDLCLevel(LevelIds.Level1);
 		}
 
 		public void ContinueGameButtonClick()
 		{
-			Singleton<LevelManager>.Instance.LoadLastLevel();
+			LevelManager.Instance.LoadLastLevel();
 		}
 
 		public void ClearProfile()
 		{
-			Singleton<DataManager>.Instance.Clear();
-			Singleton<DataManager>.Instance.ResetPlayerPrefs();
-			Singleton<GameManager>.Instance.ReloadAllManagers();
+			DataManager.Instance.Clear();
+			DataManager.Instance.ResetPlayerPrefs();
+			GameManager.Instance.ReloadAllManagers();
 		}
 
 		public void DropMissions()

@@ -17,15 +17,15 @@ namespace OffroadSurvival
 
 		private void Start()
 		{
-			fpsText.gameObject.SetActive(Singleton<GameManager>.Instance.IsDebug);
-			debugText.gameObject.SetActive(Singleton<GameManager>.Instance.IsDebug);
+			fpsText.gameObject.SetActive(GameManager.Instance.IsDebug);
+			debugText.gameObject.SetActive(GameManager.Instance.IsDebug);
 		}
 
 		public void MenuButtonClick()
 		{
 			// The current level is unloaded before the menu loads.
-			Singleton<LevelManager>.Instance.CurrentLevel.UnloadLevel();
-			Singleton<GameManager>.Instance.LoadMenu();
+			LevelManager.Instance.CurrentLevel.UnloadLevel();
+			GameManager.Instance.LoadMenu();
 		}
 
 		public void SetText(string text)
@@ -35,7 +35,7 @@ namespace OffroadSurvival
 
 		public void RespawnButtonClick()
 		{
-			Singleton<LevelManager>.Instance.CurrentLevel.TeleportToBase();
+			LevelManager.Instance.CurrentLevel.TeleportToBase();
 		}
 
 		/// <summary>

@@ -369,15 +369,15 @@ namespace OffroadSurvival {
             this.onChangeState -= onChangeState;
         }
 
-        public void OnParamChanged(ParameterType type, float oldHealth, float newHealth, ChangeReason reason)
+        public void OnParamChanged(ParameterType type, float oldValue, float newValue, ChangeReason reason)
         {
             if (type == ParameterType.HealthLevel && healthBar != null)
             {
-                healthBar.UpdateValue(newHealth);
+                healthBar.UpdateValue(newValue);
             }
             // The small threshold counts float leftovers such as 1e-6 as death. The isDead check
             // stops a second Death call.
-            if (type == ParameterType.HealthLevel && newHealth <= 0.00001f && !isDead)
+            if (type == ParameterType.HealthLevel && newValue <= 0.00001f && !isDead)
             {
                 Death();
             }

@@ -172,7 +172,7 @@ namespace OffroadSurvival
             UpdatePlayerParams();
         }
 
-        public void OnParamChanged(ParameterType type, float oldHealth, float newHealth, ChangeReason reason)
+        public void OnParamChanged(ParameterType type, float oldValue, float newValue, ChangeReason reason)
         {
             UpdatePlayerParams();
         }

@@ -4,10 +4,6 @@ namespace OffroadSurvival
 {
     public interface IParametersListener
     {
-        /// <summary>
-        /// Despite their names, the values belong to whichever ParameterType is passed, not only
-        /// health.
-        /// </summary>
-        void OnParamChanged(ParameterType type, float oldHealth, float newHealth, ChangeReason reason);
+        void OnParamChanged(ParameterType type, float oldValue, float newValue, ChangeReason reason);
     }
 }

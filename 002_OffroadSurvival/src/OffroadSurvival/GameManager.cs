@@ -83,7 +83,7 @@ namespace OffroadSurvival {
             QualityManager.Instance.SetQualityListener(this);
             
             // -1 is Unity's SleepTimeout.NeverSleep, so the screen stays on while playing.
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 
         public void LoadMenu()

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Screen, SystemInfo, QualitySettings and RenderSettings. Plain values; the device
+// Stand-in for Unity: Screen, SleepTimeout, SystemInfo, QualitySettings and RenderSettings. Plain values; the device
 // memory comes from the OFFROAD_DEVICE_MEMORY_MB environment variable (default 4096).
 using System;
 
@@ -9,6 +9,11 @@ namespace UnityEngine
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
         public static int sleepTimeout { get; set; } = -2;
+    }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
     }
 
     public sealed class SystemInfo

@@ -82,7 +82,7 @@ namespace OffroadSurvival {
             // registration, the listener does not receive SetupQualityLevel.
             QualityManager.Instance.SetQualityListener(this);
             
-            // -1 is Unity's SleepTimeout.NeverSleep, so the screen stays on while playing.
+            // The screen stays on while playing.
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 

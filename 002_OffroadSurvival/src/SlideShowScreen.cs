@@ -23,7 +23,7 @@ public class SlideShowScreen : OffroadSurvival.GUIScreen
 
 	private void Awake()
 	{
-		loadingScreen = Singleton<OffroadSurvival.GUIController>.Instance.FoundScreen<OffroadSurvival.LoadingScreen>();
+		loadingScreen = OffroadSurvival.GUIController.Instance.FoundScreen<OffroadSurvival.LoadingScreen>();
 	}
 
 	protected override void OnShow()
@@ -89,8 +89,8 @@ public class SlideShowScreen : OffroadSurvival.GUIScreen
 	{
 		// Disabling stops Update from calling NextSlide again.
 		enabled = false;
-		Singleton<OffroadSurvival.DataManager>.Instance.Clear();
-		Singleton<OffroadSurvival.GameManager>.Instance.ReloadAllManagers();
-		Singleton<OffroadSurvival.LevelManager>.Instance.LoadDLCLevel(OffroadSurvival.LevelIds.Level1);
+		OffroadSurvival.DataManager.Instance.Clear();
+		OffroadSurvival.GameManager.Instance.ReloadAllManagers();
+		OffroadSurvival.LevelManager.Instance.LoadDLCLevel(OffroadSurvival.LevelIds.Level1);
 	}
 }

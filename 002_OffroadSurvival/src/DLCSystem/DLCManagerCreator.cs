@@ -20,8 +20,8 @@ namespace DLCSystem {
         private InitMode initMode = InitMode.On_Start;
 
         private void Awake() {
-            if (!Singleton<DLCManager>.IsAwake) {
-                Singleton<DLCManager>.Activate(null);
+            if (!DLCManager.IsAwake) {
+                DLCManager.Activate(null);
                 // Runs in this object's Awake, before the manager's Start or any later Init.
                 DLCManager.Instance.CopyParams(dlcUrl, projectName, initMode, isDebug);
             }

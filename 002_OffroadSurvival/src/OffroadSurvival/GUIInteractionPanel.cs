@@ -75,7 +75,7 @@ namespace OffroadSurvival {
 			if (texts.TryGetValue(interactionType, out interactionName))
 			{
 				// The mapped name is treated as a localization key, not display text.
-				buttons[index].GetComponentInChildren<Text>().text = Singleton<VALRABEX.Localization.LocalizationService>.Instance.GetTextByKey(interactionName);
+				buttons[index].GetComponentInChildren<Text>().text = VALRABEX.Localization.LocalizationService.Instance.GetTextByKey(interactionName);
 			}
 			else
 			{

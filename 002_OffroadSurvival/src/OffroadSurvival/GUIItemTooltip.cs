@@ -56,7 +56,7 @@ namespace OffroadSurvival
 
         private void UpdateInfo(Item currentItem)
         {
-            itemNameText.text = Singleton<VALRABEX.Localization.LocalizationService>.Instance.GetTextByKey(currentItem.Name);
+            itemNameText.text = VALRABEX.Localization.LocalizationService.Instance.GetTextByKey(currentItem.Name);
 
             foreach (GameObject obj in propList)
             {

@@ -26,7 +26,7 @@ namespace OffroadSurvival
             OffroadSurvival.Config.LevelConfig level = LevelManager.Instance.FindLevel(levelId);
             if (level != null)
             {
-                locationName.text = Singleton<VALRABEX.Localization.LocalizationService>.Instance.GetTextByKey(level.locationName);
+                locationName.text = VALRABEX.Localization.LocalizationService.Instance.GetTextByKey(level.locationName);
             }
         }
 

@@ -216,6 +216,7 @@ namespace Tests
         public void EnemyHitsLessenedByDefenseKillThePlayerAndATabletRespawnsHim()
         {
             PlayerControl player = Begin(1f);
+            DataManager.Instance.IsFirstClear = "true";
             var enemy = LevelScene.Find<EnemyControl>("Enemy");
             Param(ParameterType.Defense).Current = 50f;
             EngineLoop.BeginTrigger(enemy.transform.Find("SightZone").GetComponent<Collider>(), Body);
@@ -233,6 +234,10 @@ namespace Tests
             EngineLoop.RunSeconds(5.1f);
             Assert.True(LevelScene.Screen<DeathScreen>().IsShowed);
             Assert.Equal("You were killed.", Text<DeathScreen>("Reason"));
+            Assert.True(LevelScene.Screen<YouHaveRespawnScreen>().IsShowed);
+            Commands.Run("click YouHaveRespawnScreen.BackClick");
+            Assert.False(LevelScene.Screen<YouHaveRespawnScreen>().IsShowed);
+            Assert.True(LevelScene.Screen<DeathScreen>().IsShowed);
 
             Commands.Run("click DeathScreen.RespawnClick");
             Assert.True(player.IsActived);

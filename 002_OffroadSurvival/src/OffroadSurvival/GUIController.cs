@@ -143,8 +143,8 @@ namespace OffroadSurvival {
 			}
 			// Last sibling draws on top of the other screens under the same parent.
 			screen.transform.SetAsLastSibling();
-			screen.Show();
 			screenStack.Push(screen);
+			screen.Show();
 			if (screen.IsPausedGame) {
 				IncrementPauseStack();
 			}
